@@ -1,0 +1,36 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+using Microsoft.Win32;
+using Evritra.SimpleTapAddOns.FlickrNS.ViewModel;
+
+namespace Evritra.SimpleTapAddOns.FlickrNS.View
+{
+    /// <summary>
+    /// Interaction logic for Upload.xaml
+    /// </summary>
+    public partial class Upload : UserControl
+    {
+        public Upload()
+        {
+            InitializeComponent();
+        }
+
+        private void btnFileDialog_Click(object sender, RoutedEventArgs e)
+        {
+            UploadResult.Text = string.Empty;
+            ImageError.Text = string.Empty;
+
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.DefaultExt = ".PNG,.JPG,.GIF,.BMP,.JPEG";
+
+            if (openFileDialog.ShowDialog() == true)
+            {
+                string imageName = openFileDialog.FileName;
+                Image.Text = imageName;
+                Uploaded_Image.Source = new BitmapImage(new Uri(Image.Text, UriKind.RelativeOrAbsolute));
+            }
+        }
+    }
+}

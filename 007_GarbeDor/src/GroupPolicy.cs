@@ -1,0 +1,86 @@
+using System;
+using Microsoft.Win32;
+using Evritra.TELREVEX.Core.Logging;
+
+
+
+namespace GarbeDor {
+    public class PolicyRegistryReader {
+        /// <summary>
+        /// Returns null both when the value is missing and when the read throws, so callers cannot
+        /// tell the two apart.
+        /// </summary>
+        public object GetRegistryValue(string key, string value, object defaultValue) {
+            object returnValue = null;
+            try {
+                // Registry.GetValue also returns null when the key itself does not exist.
+                returnValue = Registry.GetValue(key, value, null);
+            }
+            catch (Exception) {
+                // Read failures are only logged as a warning and not rethrown.
+                CLog.writeWarning("Security , IO or Argument Exception", null, 0, null, null);
+            }
+            return returnValue;
+        }
+
+        /// <summary>
+        /// The value name comes from policySetting, and value carries the text to convert.
+        /// </summary>
+        public bool SetRegistryValue(string key, string value, PolicySetting policySetting) {
+            bool returnValue = false;
+            switch (policySetting.Type) {
+                case SettingType.BooleanSetting:
+                    try {
+                        // Convert.ToBoolean accepts only "True" or "False", ignoring case; other
+                        // text throws and is logged.
+                        Registry.SetValue(key, policySetting.ValueName, Convert.ToBoolean(value), RegistryValueKind.DWord);
+                    }
+                    catch (Exception nullException) {
+                        CLog.writeException("Null Exception", "Sets DWORD", nullException, 0, null, null);
+                    }
+                    // Set to true even when the write threw, so true means only that the Type was
+                    // known.
+                    returnValue = true;
+                    break;
+                case SettingType.IntSetting:
+                    try {
+                        Registry.SetValue(key, policySetting.ValueName, Convert.ToInt32(value), RegistryValueKind.DWord);
+                    }
+                    catch (Exception nullException) {
+                        CLog.writeException("Null Exception", "Sets int as DWORD", nullException, 0, null, null);
+                    }
+                    returnValue = true;
+                    break;
+                case SettingType.StringSetting:
+                    try {
+                        Registry.SetValue(key, policySetting.ValueName.ToString(), value, RegistryValueKind.String);
+                    }
+                    catch (Exception nullException) {
+                        CLog.writeException("Null Exception", "Sets String", nullException, 0, null, null);
+                    }
+                    returnValue = true;
+                    break;
+            }
+            // False only for a Type outside the three cases.
+            return returnValue;
+        }
+    }
+
+    public enum SettingType {
+        IntSetting,
+        BooleanSetting,
+        StringSetting
+    };
+
+    /// <summary>
+    /// Unknown is the first member and so the enum's default value.
+    /// </summary>
+    public enum PolicyLocation {
+        Unknown,
+        MachinePolicy,
+        UserPolicy,
+        MachinePreference,
+        UserPreference,
+        DefaultValue
+    };
+}

@@ -1,0 +1,27 @@
+using System.Xml;
+using Evritra.SimpleTapResources;
+using AppStoreAPI;
+
+namespace Evritra.SimpleTap.TileStore
+{
+    public class AddonsStore : IAddonsStore
+    {
+        /// <summary>
+        /// If the store call throws, the input document is returned unchanged.
+        /// </summary>
+        public XmlDocument CheckForUpdates(XmlDocument currentTiles)
+        {
+            XmlDocument updatedTiles = currentTiles;
+            try
+            {
+                TileStatus status = new TileStatus();
+                updatedTiles = status.GetUpdatedTiles(currentTiles);
+            }
+            catch (System.Exception ex)
+            {
+                Logging.LogShortException(ex);
+            }
+            return updatedTiles;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using Evritra.TELREVEX.Core.Logging;
+
+public class PerfTimer
+{
+    public const string PerfIdentifier = "Performance Violation";
+    
+    
+    public string TaskName { get; private set; }
+    public int MaxTimeInMs { get; private set; }
+    public int StartTickCount { get; private set; }
+
+    /// <summary>
+    /// Environment.TickCount is a signed int that wraps to negative after about 24.9 days of
+    /// uptime, so now can be smaller than StartTickCount. The else branch runs only after such a
+    /// wrap, and if it throws, the exception is logged and 0 is returned.
+    /// </summary>
+    public int MillisecondsSinceStart 
+    {
+        get
+        {
+            int now = Environment.TickCount;
+            int returnmSec = 0;
+            // Check for overflow
+            if (now >= StartTickCount)
+            {
+                returnmSec = now - StartTickCount;
+            }
+            else
+            {
+                try 
+                {
+                    returnmSec = int.MaxValue - now + Math.Abs(StartTickCount);
+                }
+                catch (Exception ex)
+                {
+                    Evritra.SimpleTapResources.Logging.LogShortException("Unhandled exception", ex);                    
+                }
+            }
+            return returnmSec;
+        }
+    }
+
+    /// <summary>
+    /// Timing starts at construction, so create the timer right before the task being measured.
+    /// </summary>
+    public PerfTimer(string taskName, int maxTimeInMs)
+    {
+        TaskName = taskName;
+        MaxTimeInMs = maxTimeInMs;
+        StartTickCount = Environment.TickCount;
+    }
+
+    public void LogIfElapsedTimeGreaterThanThreshold()
+    {
+        int ms = MillisecondsSinceStart;
+        // Only a strictly longer time is logged: with MaxTimeInMs 500, an elapsed 500 is silent
+        // and 501 is logged.
+        if (ms > MaxTimeInMs)
+        {
+            Evritra.SimpleTapResources.Logging.LogShortInformation(PerfIdentifier + ": " + this.TaskName + ". Time Elapsed=" + ms + "ms. Calling method=" + Evritra.SimpleTapResources.TilesLogInfo.previousMethodName());
+        }
+    }
+    
+}
