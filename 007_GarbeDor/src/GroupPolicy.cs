@@ -69,7 +69,11 @@ namespace GarbeDor {
     public enum SettingType {
         IntSetting,
         BooleanSetting,
-        StringSetting
+        StringSetting,
+        // The names SimpleTapPolicy uses for the same three types.
+        Int32 = IntSetting,
+        Bool = BooleanSetting,
+        String = StringSetting
     };
 
     /// <summary>
@@ -81,6 +85,10 @@ namespace GarbeDor {
         UserPolicy,
         MachinePreference,
         UserPreference,
-        DefaultValue
+        DefaultValue,
+        // The names SimpleTapPolicy uses: no policy or preference found, machine policy, user policy.
+        NotFound = DefaultValue,
+        Machine = MachinePolicy,
+        User = UserPolicy
     };
 }
