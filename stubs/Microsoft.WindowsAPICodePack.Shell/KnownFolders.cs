@@ -1,0 +1,97 @@
+// Stand-in for Microsoft.WindowsAPICodePack.Shell.KnownFolders and IKnownFolder of the Windows API
+// Code Pack: the known folders the add-ons ask for, resolved through this machine's special folders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Microsoft.WindowsAPICodePack.Shell
+{
+    public enum FolderCategory
+    {
+        Virtual = 1,
+        Fixed = 2,
+        Common = 3,
+        PerUser = 4
+    }
+
+    [Flags]
+    public enum DefinitionOptions
+    {
+        None = 0,
+        LocalRedirectOnly = 0x2,
+        Roamable = 0x4,
+        Precreate = 0x8
+    }
+
+    public interface IKnownFolder
+    {
+        string CanonicalName { get; }
+        FolderCategory Category { get; }
+        DefinitionOptions DefinitionOptions { get; }
+        string Description { get; }
+        FileAttributes FileAttributes { get; }
+        Guid FolderId { get; }
+        string FolderType { get; }
+        Guid FolderTypeId { get; }
+        string Path { get; }
+        string RelativePath { get; }
+        string Security { get; }
+        string Tooltip { get; }
+    }
+
+    /// <summary>
+    /// A known folder of this machine. A library's Path is its default save location; its
+    /// Locations are the folders it gathers, in order.
+    /// </summary>
+    internal class KnownFolder : IKnownFolder
+    {
+        internal KnownFolder(string canonicalName, Guid folderId, FolderCategory category, params Environment.SpecialFolder[] locations)
+        {
+            CanonicalName = canonicalName;
+            FolderId = folderId;
+            Category = category;
+            Locations = new List<string>();
+            foreach (Environment.SpecialFolder special in locations)
+            {
+                string path = Environment.GetFolderPath(special);
+                if (!string.IsNullOrEmpty(path) && !Locations.Contains(path))
+                {
+                    Locations.Add(path);
+                }
+            }
+        }
+
+        internal List<string> Locations { get; private set; }
+
+        public string CanonicalName { get; private set; }
+        public FolderCategory Category { get; private set; }
+        public DefinitionOptions DefinitionOptions { get { return DefinitionOptions.None; } }
+        public string Description { get { return string.Empty; } }
+        public FileAttributes FileAttributes
+        {
+            get { return Directory.Exists(Path) ? File.GetAttributes(Path) : FileAttributes.Directory; }
+        }
+        public Guid FolderId { get; private set; }
+        public string FolderType { get { return string.Empty; } }
+        public Guid FolderTypeId { get { return Guid.Empty; } }
+        public string Path { get { return Locations.Count > 0 ? Locations[0] : string.Empty; } }
+        public string RelativePath { get { return string.Empty; } }
+        public string Security { get { return string.Empty; } }
+        public string Tooltip { get { return string.Empty; } }
+    }
+
+    public static class KnownFolders
+    {
+        /// <summary>
+        /// The Pictures library: the user's pictures folder, then the public one.
+        /// </summary>
+        public static IKnownFolder PicturesLibrary
+        {
+            get
+            {
+                return new KnownFolder("PicturesLibrary", new Guid("A990AE9F-A03B-4E80-94BC-9912D7504104"), FolderCategory.Virtual,
+                    Environment.SpecialFolder.MyPictures, Environment.SpecialFolder.CommonPictures);
+            }
+        }
+    }
+}

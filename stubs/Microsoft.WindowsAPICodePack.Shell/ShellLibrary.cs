@@ -1,0 +1,65 @@
+// Stand-in for Microsoft.WindowsAPICodePack.Shell.ShellLibrary of the Windows API Code Pack: a
+// library (Pictures, ...) as the list of its folders on this machine.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Microsoft.WindowsAPICodePack.Shell
+{
+    public sealed class ShellLibrary : IEnumerable<ShellFileSystemFolder>, IDisposable
+    {
+        private readonly List<ShellFileSystemFolder> folders = new List<ShellFileSystemFolder>();
+
+        private ShellLibrary(KnownFolder library, bool isReadOnly)
+        {
+            Name = library.CanonicalName;
+            IsReadOnly = isReadOnly;
+            foreach (string location in library.Locations)
+            {
+                folders.Add(new ShellFileSystemFolder(location));
+            }
+        }
+
+        /// <summary>
+        /// Opens the library of a known folder. A folder that is no library throws ArgumentException.
+        /// </summary>
+        public static ShellLibrary Load(IKnownFolder sourceKnownFolder, bool isReadOnly)
+        {
+            KnownFolder library = sourceKnownFolder as KnownFolder;
+            if (library == null || library.Category != FolderCategory.Virtual)
+            {
+                throw new ArgumentException("The known folder is not a library.", "sourceKnownFolder");
+            }
+            return new ShellLibrary(library, isReadOnly);
+        }
+
+        public string Name { get; private set; }
+
+        public bool IsReadOnly { get; private set; }
+
+        public int Count
+        {
+            get { return folders.Count; }
+        }
+
+        public ShellFileSystemFolder this[int index]
+        {
+            get { return folders[index]; }
+        }
+
+        public IEnumerator<ShellFileSystemFolder> GetEnumerator()
+        {
+            return folders.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        public void Dispose()
+        {
+            folders.Clear();
+        }
+    }
+}
