@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Evritra.Api.Lock
+{
+    /// <summary>
+    /// Locks the workstation, as Windows does on Win+L.
+    /// </summary>
+    public static class Lock
+    {
+        [DllImport("user32.dll", EntryPoint = "LockWorkStation", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool NativeLockWorkStation();
+
+        /// <summary>
+        /// True when the lock was started; false when the system refused or has no such call.
+        /// </summary>
+        public static bool LockWorkStation()
+        {
+            try
+            {
+                return NativeLockWorkStation();
+            }
+            catch (DllNotFoundException)
+            {
+                return false;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return false;
+            }
+        }
+    }
+}
