@@ -101,7 +101,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     ipc.Init();
 
-                    return ipc.GetStatusInfo(out firstFlag, out secondFlag) == FileManagerStatus.Success;
+                    return ipc.GetStatusInfo(out firstFlag, out secondFlag) == FileManagerStatus.OK;
                 }
             }
             catch (Exception e)
@@ -163,7 +163,7 @@ namespace DaltaVex.FileManager.DomainModel
                     // trip, so reading both values costs two IPC sessions.
                     var status = ipc.GetQuotaInfo(out usage, out quota);
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed getting the quota information from target application through IPC. Reason: {0}",
@@ -204,7 +204,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.GetQuotaInfo(out usage, out quota);
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed getting the quota information from target application through IPC. Reason: {0}",
@@ -243,7 +243,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.LaunchFileManager();
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed openning the target application through IPC. Reason: {0}",
@@ -276,7 +276,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.UpgradeAccount();
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed opening upgrade in the target application through IPC. Reason: {0}",
@@ -309,7 +309,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.LaunchWebSite();
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed opening home web site in the target application through IPC. Reason: {0}",
@@ -342,7 +342,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.LaunchOnlineHelp();
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed opening help in the target application through IPC. Reason: {0}",
@@ -375,7 +375,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.LaunchAddFoldersDialog();
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed opening folders dialog in the target application through IPC. Reason: {0}",
@@ -408,7 +408,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.LaunchFileTransferStatus();
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed opening file transfer status in the target application through IPC. Reason: {0}",
@@ -441,7 +441,7 @@ namespace DaltaVex.FileManager.DomainModel
 
                     var status = ipc.LaunchPreferences();
 
-                    if (status != FileManagerStatus.Success)
+                    if (status != FileManagerStatus.OK)
                     {
                         this.logger.Error(() => string.Format(
                                "Failed opening preferences dialog in the target application through IPC. Reason: {0}",
