@@ -242,12 +242,16 @@ namespace ObviTro.SimpleTapAddOns
 							}
 
 							m_ElementLevel++;
+
+							// A self-closing element has no EndElement: leave it straight away.
+							if (reader.IsEmptyElement)
+								goto case XmlNodeType.EndElement;
 						}
-						else // don't recognize this element?!
+						else if (!reader.IsEmptyElement) // don't recognize this element?!
 						{
 							// Children of an unknown element are skipped without changing the
 							// level. Skipping ends at the end tag with the same name at the
-							// recorded level.
+							// recorded level; a self-closing unknown element has none to skip.
 							m_UnknownElement = reader.Name;
 							m_UnknownElementLevel = m_ElementLevel;
 						}

@@ -17,6 +17,12 @@ namespace ObviTro.SimpleTapAddOns
         #region Check Address
 
         /// <summary>
+        /// The site the connection check opens and SylaRix_UI searches; the tile's string table
+        /// may name another under "SiteUrl".
+        /// </summary>
+        internal static string SiteUrl = "http://www.sylarix.com";
+
+        /// <summary>
         /// Any failure, including a timeout or a name lookup error, gives false. Only the response
         /// stream is opened, and it is closed straight away. The request runs synchronously on the
         /// caller's thread.
@@ -26,7 +32,7 @@ namespace ObviTro.SimpleTapAddOns
             try
             {
                 using (var client = new System.Net.WebClient())
-                using (client.OpenRead("http://www.sylarix.com"))
+                using (client.OpenRead(SiteUrl))
                 {
                     return true;
                 }
@@ -56,6 +62,8 @@ namespace ObviTro.SimpleTapAddOns
                 try
                 {
                     // Executed at startup.
+                    if (stringTable != null && !string.IsNullOrEmpty(stringTable["SiteUrl"]))
+                        SiteUrl = stringTable["SiteUrl"];
                     m_host = host;
                     m_host.MainWindowShown += OnMainWindowShown;
                     m_host.MainWindowHidden += OnMainWindowHidden;
