@@ -10,7 +10,6 @@ using Microsoft.WindowsAPICodePack.Shell;
 using System.Windows.Controls;
 using Evritra.TELREVEX.Core.Logging;
 using System.Net.NetworkInformation;
-using Evritra.SimpleTapAddOns.FlickrNS.Properties;
 using System.IO;
 using System.Windows.Interop;
 
@@ -169,6 +168,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                     this.ProvidersList.Add(new CustomCollection("PhotoStreamSlideshowViewModel", PhotoSlideShowVM));
                     this.ProvidersList.Add(new CustomCollection("MyPicturesSlideshowViewModel", MyPicturesSlideShowVM));
                     this.ProvidersList.Add(new CustomCollection("BrowseViewModel", BrowseVM));
+                    this.ProvidersList.Add(new CustomCollection("FlickrViewModel", this));
 
                     // Lookups in ShowFolderImages and SetRectangleWidth read PanelList element 1
                     // and expect this collection there. Changing the padding or the insert
