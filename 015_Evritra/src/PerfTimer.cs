@@ -13,7 +13,7 @@ public class PerfTimer
     /// <summary>
     /// Environment.TickCount is a signed int that wraps to negative after about 24.9 days of
     /// uptime, so now can be smaller than StartTickCount. The else branch runs only after such a
-    /// wrap, and if it throws, the exception is logged and 0 is returned.
+    /// wrap; the unchecked difference is then still the elapsed time.
     /// </summary>
     public int MillisecondsSinceStart 
     {
@@ -30,7 +30,7 @@ public class PerfTimer
             {
                 try 
                 {
-                    returnmSec = int.MaxValue - now + Math.Abs(StartTickCount);
+                    returnmSec = unchecked(now - StartTickCount);
                 }
                 catch (Exception ex)
                 {
@@ -44,6 +44,15 @@ public class PerfTimer
     /// <summary>
     /// Timing starts at construction, so create the timer right before the task being measured.
     /// </summary>
+    /// <summary>
+    /// The threshold the IsApplicable timers use.
+    /// </summary>
+    public const int DefaultMaxTimeInMs = 50;
+
+    public PerfTimer(string taskName) : this(taskName, DefaultMaxTimeInMs)
+    {
+    }
+
     public PerfTimer(string taskName, int maxTimeInMs)
     {
         TaskName = taskName;

@@ -8,6 +8,7 @@ namespace TaskScheduler
     /// Provides methods and properties that enable an action to be performed on a registered task.
     /// </summary>
     [ComImport, Guid("9C86F320-DEE3-4DD1-B972-A303F26B061E"), DefaultMember("Path"),]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IRegisteredTask
     {
         /// <summary>

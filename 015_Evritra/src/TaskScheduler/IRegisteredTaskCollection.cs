@@ -6,6 +6,7 @@ using System.Collections;
 namespace TaskScheduler
 {
     [ComImport, Guid("86627EB4-42A7-41E4-A4D9-AC33A72F2D52")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IRegisteredTaskCollection : IEnumerable
     {
         int Count { [DispId(0x60020000)] get; }

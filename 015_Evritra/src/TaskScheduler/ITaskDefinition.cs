@@ -8,6 +8,7 @@ namespace TaskScheduler
     /// A Task object is a combination of triggers, actions, and settings registered with the Task Scheduler service. The task may additionally contain security settings, registration information, automatically generated identification, and data that is not used by the Task Scheduler service.
     /// </summary>
 	[ComImport, Guid("F5BC8FC5-536D-4F77-B852-FBC1356FDEB6")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface ITaskDefinition // from taskschd.h
 	{
         /// <summary>

@@ -15,7 +15,8 @@ namespace TaskScheduler
     /// service's values.
     /// </summary>
     [ComImport, Guid("8CFAC062-A080-4C15-9A88-AA7C2AF80DFC"), DefaultMember("Path")]
-    public interface ITaskFolder //:IDispatch
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface ITaskFolder
     {
         /// <summary>
         /// Gets the name that is used to identify the folder that contains a task.

@@ -9,6 +9,7 @@ namespace TaskScheduler
     /// The root object to access task schedulers.
     /// </summary>
 	[ComImport, Guid("2FABA4C7-4DA9-4013-9697-20CC3FD40F85"), DefaultMember("TargetServer")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface ITaskService // from taskschd.h
 	{
         /// <summary>

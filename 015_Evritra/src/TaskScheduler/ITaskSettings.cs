@@ -7,6 +7,7 @@ namespace TaskScheduler
     /// Provides the settings that the Task Scheduler service uses to perform the task.
     /// </summary>
     [ComImport, Guid("8FD4711D-2D02-4C8C-87E3-EFF699DE127E")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface ITaskSettings
     {
         /// <summary>

@@ -7,6 +7,7 @@ using System.Windows.Interop;
 
 using Evritra.SimpleTapResources;
 using Evritra.TELREVEX.Core.Logging;
+using TilesLogInfo = Evritra.SimpleTapResources.TilesLogInfo;
 
 namespace Evritra.SimpleTap
 {

@@ -11,7 +11,7 @@ namespace Evritra.SimpleTap
     /// </summary>
     public class SimpleTapPolicy
     {
-        private GarbeDor GarbeDor { get; set; }
+        private GarbeDor.GarbeDor GarbeDor { get; set; }
 
         /// <summary>
         /// Subkey group names stored as the SubKey of each table entry.
@@ -523,7 +523,7 @@ namespace Evritra.SimpleTap
         /// </summary>
         private PolicyObject getSetting(PolicySettings Settings)
         {
-            GarbeDor = new GarbeDor("SimpleTap", true);
+            GarbeDor = new GarbeDor.GarbeDor("SimpleTap", true);
             
             PolicyObject stPolicy = null;
 
@@ -545,7 +545,7 @@ namespace Evritra.SimpleTap
         /// </summary>
         public void SetSettings(PolicySettings settings, PolicyLocation policyKey, string value)
         {
-            GarbeDor = new GarbeDor("SimpleTap", true);
+            GarbeDor = new GarbeDor.GarbeDor("SimpleTap", true);
 
             foreach (var item in this.tableEntries)
             {

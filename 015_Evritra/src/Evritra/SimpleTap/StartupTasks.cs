@@ -4,6 +4,7 @@ using System.Globalization;
 
 using Evritra.SimpleTapResources;
 using Evritra.TELREVEX.Core.Logging;
+using TilesLogInfo = Evritra.SimpleTapResources.TilesLogInfo;
 using TaskScheduler;
 
 namespace Evritra.SimpleTap

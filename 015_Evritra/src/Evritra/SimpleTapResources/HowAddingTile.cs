@@ -13,6 +13,8 @@ namespace Evritra.SimpleTapResources
         toolbar,
         shell,
         watermark,
-        installer
+        installer,
+        Content,
+        AutoInstall
     }
 }
