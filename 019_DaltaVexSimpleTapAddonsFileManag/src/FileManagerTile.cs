@@ -104,9 +104,9 @@ namespace DaltaVex.SimpleTapAddons.FileManager
                     Configure();
                 }
 
-                // Any status other than Initialized is treated as failure: no control is built and
+                // Any status other than ReadyForOperation is treated as failure: no control is built and
                 // the host is asked to close its main window.
-                if (fileManagerService.Initialize() == DaltaVex.FileManager.Service.Responses.ServiceStatus.Initialized)
+                if (fileManagerService.Initialize() == DaltaVex.FileManager.Service.Responses.ServiceStatus.ReadyForOperation)
                 {
                     IControl addOnControl = controlFactory.NewInstance();
 
