@@ -59,6 +59,29 @@ namespace Microsoft.WindowsAPICodePack.Shell
                     Locations.Add(path);
                 }
             }
+            // Folders the user added through ShellLibrary.ShowManageLibraryUI.
+            if (File.Exists(AddedLocationsFile))
+            {
+                foreach (string path in File.ReadAllLines(AddedLocationsFile))
+                {
+                    if (path.Length > 0 && !Locations.Contains(path))
+                    {
+                        Locations.Add(path);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The folders added to this library, one a line.
+        /// </summary>
+        internal string AddedLocationsFile
+        {
+            get
+            {
+                return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                    "Microsoft", "Windows", "Libraries", CanonicalName + ".folders");
+            }
         }
 
         internal List<string> Locations { get; private set; }
@@ -91,6 +114,18 @@ namespace Microsoft.WindowsAPICodePack.Shell
             {
                 return new KnownFolder("PicturesLibrary", new Guid("A990AE9F-A03B-4E80-94BC-9912D7504104"), FolderCategory.Virtual,
                     Environment.SpecialFolder.MyPictures, Environment.SpecialFolder.CommonPictures);
+            }
+        }
+
+        /// <summary>
+        /// The Videos library: the user's videos folder, then the public one.
+        /// </summary>
+        public static IKnownFolder VideosLibrary
+        {
+            get
+            {
+                return new KnownFolder("VideosLibrary", new Guid("491E922F-5643-4AF4-A7EB-4E7A138D8174"), FolderCategory.Virtual,
+                    Environment.SpecialFolder.MyVideos, Environment.SpecialFolder.CommonVideos);
             }
         }
     }

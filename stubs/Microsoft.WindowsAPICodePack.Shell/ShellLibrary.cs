@@ -3,6 +3,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
 
 namespace Microsoft.WindowsAPICodePack.Shell
 {
@@ -31,6 +33,31 @@ namespace Microsoft.WindowsAPICodePack.Shell
                 throw new ArgumentException("The known folder is not a library.", "sourceKnownFolder");
             }
             return new ShellLibrary(library, isReadOnly);
+        }
+
+        /// <summary>
+        /// Lets the user pick a folder to add to the library; it stays among the library's
+        /// folders for later loads. The owner window is not used.
+        /// </summary>
+        public static DialogResult ShowManageLibraryUI(IKnownFolder sourceKnownFolder, IntPtr windowHandle, string title, string instruction, bool allowAllLocations)
+        {
+            KnownFolder library = sourceKnownFolder as KnownFolder;
+            if (library == null || library.Category != FolderCategory.Virtual)
+            {
+                throw new ArgumentException("The known folder is not a library.", "sourceKnownFolder");
+            }
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+            {
+                dialog.Description = title + Environment.NewLine + instruction;
+                dialog.SelectedPath = library.Path;
+                DialogResult result = dialog.ShowDialog();
+                if (result == DialogResult.OK && !library.Locations.Contains(dialog.SelectedPath))
+                {
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(library.AddedLocationsFile));
+                    File.AppendAllText(library.AddedLocationsFile, dialog.SelectedPath + Environment.NewLine);
+                }
+                return result;
+            }
         }
 
         public string Name { get; private set; }

@@ -1,0 +1,90 @@
+// Stand-in for the Windows Media Player control (WMPLib.WindowsMediaPlayer): the player's media
+// library, playlist collection and settings over the library this machine's media folders give.
+using System;
+using System.IO;
+
+namespace WMPLib
+{
+    public class WindowsMediaPlayer
+    {
+        /// <summary>
+        /// Names the library folders, separated by the path separator; without it the library is
+        /// the user's videos and music folders.
+        /// </summary>
+        public const string LibraryVariable = "WMPLIB_LIBRARY";
+
+        private static MediaLibrary library;
+        private static readonly object libraryLock = new object();
+
+        private readonly MediaLibrary m_library;
+
+        /// <summary>
+        /// Every player of the process shares one library, read from the folders on first use.
+        /// </summary>
+        public WindowsMediaPlayer()
+        {
+            lock (libraryLock)
+            {
+                if (library == null)
+                {
+                    string folders = Environment.GetEnvironmentVariable(LibraryVariable);
+                    library = new MediaLibrary(string.IsNullOrEmpty(folders)
+                        ? new[] { Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), Environment.GetFolderPath(Environment.SpecialFolder.MyMusic) }
+                        : folders.Split(new[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries));
+                }
+                m_library = library;
+            }
+        }
+
+        public IWMPMediaCollection mediaCollection
+        {
+            get { return m_library; }
+        }
+
+        public IWMPPlaylistCollection playlistCollection
+        {
+            get { return m_library; }
+        }
+
+        public IWMPSettings settings
+        {
+            get { return new Settings(m_library); }
+        }
+
+        private class Settings : IWMPSettings2
+        {
+            private readonly MediaLibrary m_library;
+
+            public Settings(MediaLibrary library)
+            {
+                m_library = library;
+            }
+
+            /// <summary>
+            /// "none" and "read" are always granted; "full" (creating playlists) when the folder
+            /// new playlists go to exists or can be made.
+            /// </summary>
+            public bool requestMediaAccessRights(string bstrDesiredAccess)
+            {
+                switch ((bstrDesiredAccess ?? string.Empty).ToLowerInvariant())
+                {
+                    case "none":
+                    case "read":
+                        return true;
+                    case "full":
+                        try
+                        {
+                            Directory.CreateDirectory(m_library.PlaylistFolder);
+                            return true;
+                        }
+                        catch (Exception)
+                        {
+                            return false;
+                        }
+                    default:
+                        return false;
+                }
+            }
+        }
+    }
+}
