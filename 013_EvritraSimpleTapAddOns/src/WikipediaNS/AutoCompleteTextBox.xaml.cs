@@ -263,9 +263,8 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
             // Every call makes a new client, so fast typing can leave several requests open; each
             // result replaces the list when it arrives, in whatever order they finish.
             WebClient wc = new WebClient();
-            // The address is the two string table parts plus the lower-cased text, added with no
-            // escaping.
-            Uri uri = new Uri(Wikipedia_Impl.RetrieveCultureInfo("SearchUrlPart1") + Wikipedia_Impl.RetrieveCultureInfo("SearchUrlPart2") + TargetControl.Text.ToLower());            
+            // The address is the two string table parts plus the lower-cased text, escaped.
+            Uri uri = new Uri(Wikipedia_Impl.RetrieveCultureInfo("SearchUrlPart1") + Wikipedia_Impl.RetrieveCultureInfo("SearchUrlPart2") + Uri.EscapeDataString(TargetControl.Text.ToLower()));            
             wc.Credentials = CredentialCache.DefaultCredentials;
             wc.Encoding = Encoding.UTF8;
             wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");

@@ -197,6 +197,48 @@ using Evritra.TELREVEX.Core.Logging;
         /// </summary>
         private static readonly Guid SID_SWebBrowserApp = new Guid("0002DF05-0000-0000-C000-000000000046");
 
+        /// <summary>
+        /// Brings the history buttons up to date and keeps clicked links in this window: each new
+        /// page is a new document, so the click handler is set again on every load.
+        /// </summary>
+        private void NewWebBrowser_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            try
+            {
+                ShowingButtonStatus();
+                HTMLDocument document = newWebBrowser.Document as HTMLDocument;
+                if (document != null)
+                {
+                    document.onclick = new HTMLDocumentEvents2_onclickEventHandler((eventObj) =>
+                    {
+                        // Only a click on the anchor itself is taken; a click on an image inside a
+                        // link falls through to the browser.
+                        HTMLAnchorElement anchor = eventObj.srcElement as HTMLAnchorElement;
+                        if (anchor != null)
+                        {
+                            string url = HttpUtility.UrlDecode(anchor.href);
+                            anchor.target = Constants.StrSelf;
+                            if (url != null)
+                            {
+                                // English links go to the decoded address, the other languages
+                                // to the link as written.
+                                if (Wikipedia_UI.comboboxSelectedValue.ToString() == Constants.Enus)
+                                    newWebBrowser.Navigate(new Uri(url));
+                                else
+                                    newWebBrowser.Navigate(anchor.href);
+                                return true;
+                            }
+                        }
+                        return false;
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                CLog.writeException(ex.Message, ex.TargetSite.ToString(), ex);
+            }
+        }
+
         #region Showing Events
 
         /// <summary>
