@@ -256,10 +256,8 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Model
             try
             {
                 string url = FlickrVariables.FlickrAPIURL;
-                // This signs and sends the stored Token, not the token argument, so the argument
-                // has no effect on the request.
-                string method = FlickrVariables.ApiSecret + "api_key" + FlickrVariables.ApiKey + "auth_token" + FlickrVariables.Token + "methodflickr.auth.checkToken";
-                url += FlickrVariables.ApiKey + "&auth_token=" + FlickrVariables.Token + "&method=flickr.auth.checkToken&api_sig=" + this.GetMD5Hash(method);
+                string method = FlickrVariables.ApiSecret + "api_key" + FlickrVariables.ApiKey + "auth_token" + token + "methodflickr.auth.checkToken";
+                url += FlickrVariables.ApiKey + "&auth_token=" + token + "&method=flickr.auth.checkToken&api_sig=" + this.GetMD5Hash(method);
 
                 string webresponse = this.MakeWebRequest(url);
 

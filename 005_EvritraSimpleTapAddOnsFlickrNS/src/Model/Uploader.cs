@@ -15,8 +15,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Model
         #region Public Enumerations
 
         /// <summary>
-        /// Undefined leaves the field out of the form, but the signature below still signs it as
-        /// "0", so the two disagree for Undefined.
+        /// Undefined leaves the field out of the form and out of the signature.
         /// </summary>
         public enum IsPublic   { Undefined = 2, No = 0, Yes = 1 };
         public enum IsFriend  { Undefined = 2, No = 0, Yes = 1 };
@@ -124,10 +123,13 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Model
                 }
                 // The signed parameters are joined as secret then name+value pairs in alphabetical
                 // order (api_key, auth_token, content_type, description, is_family, is_friend,
-                // is_public, tags, title); renaming, adding or reordering a field means changing
-                // this string to match, or the signature is rejected.
-                string ApiSigParameters = FlickrVariables.ApiSecret + "api_key" + FlickrVariables.ApiKey + "auth_token" + FlickrVariables.Token + "content_type1description" + description + "is_family" + is_Family
-                    + "is_friend" + is_Friend + "is_public" + is_Public + "tags" + tags + "title" + title;
+                // is_public, tags, title), each privacy flag only when it is sent; renaming, adding
+                // or reordering a field means changing this string to match, or the signature is
+                // rejected.
+                string ApiSigParameters = FlickrVariables.ApiSecret + "api_key" + FlickrVariables.ApiKey + "auth_token" + FlickrVariables.Token + "content_type1description" + description
+                    + (isFamily != IsFamily.Undefined ? "is_family" + is_Family : "")
+                    + (isFriend != IsFriend.Undefined ? "is_friend" + is_Friend : "")
+                    + (isPublic != IsPublic.Undefined ? "is_public" + is_Public : "") + "tags" + tags + "title" + title;
                 string api_sig = objApi.GetMD5Hash(ApiSigParameters);
 
                 // A random GUID boundary is unlikely to appear inside the image bytes.
@@ -226,7 +228,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Model
                 // Reads the whole file into memory synchronously before the asynchronous send
                 // starts.
                 var pdata = wc.DownloadData(fileName);
-                postData.AppendLine("Content-Disposition: file;name=\"photo\"; filename=\"" + fileName);
+                postData.AppendLine("Content-Disposition: form-data; name=\"photo\"; filename=\"" + fileName + "\"");
                 // Always labelled JPEG, whatever the file's real format.
                 postData.AppendLine("Content-Type: image/jpeg");
                 postData.AppendLine();

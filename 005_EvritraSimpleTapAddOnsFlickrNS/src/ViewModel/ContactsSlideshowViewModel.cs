@@ -374,10 +374,6 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 {
                     setindex = 0;
                 }
-                else
-                {
-                    setindex = setindex++;
-                }
                 PlayVisibility = System.Windows.Visibility.Hidden;
                 PauseVisibility = System.Windows.Visibility.Visible;
                 SetTimer();

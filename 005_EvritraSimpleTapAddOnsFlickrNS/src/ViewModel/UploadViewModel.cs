@@ -1122,11 +1122,9 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         }
                         UploadResult = Uploader.UploadResult;
 
-                        // The success branch clears the form, resets visibility to public only and
-                        // re-enables the Upload button. As written this condition is true for
-                        // every value, including empty and null, so the branch below it is never
-                        // reached.
-                        if (UploadResult != string.Empty || UploadResult != null)
+                        // Once a result has come, the form is cleared, visibility reset to public
+                        // only and the Upload button re-enabled.
+                        if (UploadResult != string.Empty && UploadResult != null)
                         {
                             Title = string.Empty;
                             Description = string.Empty;
@@ -1143,9 +1141,8 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         }
                         else if (!FlickrAPI.CheckConnection())
                         {
-                            // This line is reached only when the result is empty and there is no
-                            // connection.
-                            UploadResult = objApi.RetrieveCultureInfo("UploadSuccess");
+                            // No result came and there is no connection.
+                            UploadResult = objApi.RetrieveCultureInfo("NetConnectionMsg");
 
                         }
                     }
