@@ -73,13 +73,14 @@ namespace Evritra.Api.DisplayBrightness
                     }
                     else  // A backlight level between WMI's minumum and maximum backlight levels was found, which corresponds with a calculated slider value
                     {
-                        // Scales the 1-based position to 0..100 and truncates it. For example, a
-                        // level found at position 3 of 5 gives 3 / 5 * 100 = 60.
-                        float fBrightness = i;
+                        // Scales the 0-based index onto 0..100, the inverse of
+                        // ConvertSliderBrightnessToWmiBrightness. For example, a level found at
+                        // position 3 of 5 (index 2) gives 2 / 4 * 100 = 50.
+                        float fBrightness = i - 1;
 
                         if (0 != iNumBrightnessLevels)
                         {
-                            fBrightness /= iNumBrightnessLevels;
+                            fBrightness /= iNumBrightnessLevels - 1;
                             fBrightness *= 100;
                         }
                         else
@@ -87,7 +88,7 @@ namespace Evritra.Api.DisplayBrightness
                             CLog.writeError("iNumBrightnessLevels is 0", methodName(), 0, null, null);
                         }
 
-                        iConvertedBrightness = (int)fBrightness;
+                        iConvertedBrightness = (int)Math.Round(fBrightness);
                     }
                 }
                 else
@@ -132,16 +133,16 @@ namespace Evritra.Api.DisplayBrightness
                     }
                     else
                     {
-                        // Scales the slider value onto an index into the level array and truncates
-                        // it. For example, with 5 levels a slider value of 50 gives 0.5 * 5 = 2.5,
-                        // which becomes index 2. The 0 and 100 cases are handled above, so only
-                        // values 1..99 reach this code and the index stays within 0..count-1.
+                        // Scales the slider value onto an index into the level array and rounds
+                        // it. For example, with 5 levels a slider value of 50 gives 0.5 * 4 = 2,
+                        // index 2. The 0 and 100 cases are handled above, so only values 1..99
+                        // reach this code and the index stays within 0..count-1.
                         float fBrightness = iSliderBrightness;
 
                         fBrightness /= 100;
-                        fBrightness *= iNumBrightnessLevels;
+                        fBrightness *= iNumBrightnessLevels - 1;
 
-                        int i = (int)fBrightness;
+                        int i = (int)Math.Round(fBrightness);
 
                         if (i < 0 || i >= iNumBrightnessLevels)
                         {

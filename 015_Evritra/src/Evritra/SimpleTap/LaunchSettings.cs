@@ -187,9 +187,8 @@ namespace Evritra.SimpleTap
 
         if ( bIsTouchEnabled )
         {
-          // Registry value names are case-insensitive, so this reads the value that
-          // SetTouchscreenGestureEnabled writes as EnableTouchScreenGesture.
-          bEntryFound = RegistryFuncs.getRegistryBool( Registry.CurrentUser, "EnableTouchscreenGesture", ref bTouchscreenGestureEnabled, true );
+          // The value SetTouchscreenGestureEnabled writes.
+          bEntryFound = RegistryFuncs.getRegistryBool( Registry.CurrentUser, "EnableTouchScreenGesture", ref bTouchscreenGestureEnabled, true );
         }
       }
       catch ( Exception exception )

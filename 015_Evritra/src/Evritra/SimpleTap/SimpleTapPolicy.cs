@@ -184,7 +184,8 @@ namespace Evritra.SimpleTap
                     {
                         // Fallback reads from HKCU with true as the default, unlike the other
                         // legacy fallbacks, which read HKLM.
-                        setting = RegistryFuncs.getRegistryBool(Microsoft.Win32.Registry.CurrentUser, "EnableWatermark", ref defaultRegistryResult, true);
+                        RegistryFuncs.getRegistryBool(Microsoft.Win32.Registry.CurrentUser, "EnableWatermark", ref defaultRegistryResult, true);
+                        setting = defaultRegistryResult;
                     }
                     catch (Exception ex)
                     {
@@ -297,7 +298,7 @@ namespace Evritra.SimpleTap
             return _instance;
         }
 
-        private static volatile SimpleTapPolicy _instance = null;
+        private static volatile SimpleTapPolicy _instance;
         
         /// <summary>
         /// Defines the default and subkey group for every setting. Defaults: frequencies of 7

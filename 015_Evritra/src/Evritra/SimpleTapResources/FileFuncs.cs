@@ -737,10 +737,10 @@ namespace Evritra.SimpleTapResources
 
                     if ( !string.IsNullOrEmpty( strSafe ) )
                     {
-                        // Existing regex; after it, anything longer than iMaxPath is cut to
-                        // iMaxPath - 1 characters, so a 300-character path comes back as 259
-                        // characters.
-                        strSafe = Regex.Replace( strSafe, @"[^a-zA-Z0-9 :./\\-]()_", "" );
+                        // Keeps letters, digits, space and : . / \ - ( ) _; after it, anything
+                        // longer than iMaxPath is cut to iMaxPath - 1 characters, so a
+                        // 300-character path comes back as 259 characters.
+                        strSafe = Regex.Replace( strSafe, @"[^a-zA-Z0-9 :./\\\-()_]", "" );
 
                         if ( strSafe.Length > iMaxPath )
                         {
