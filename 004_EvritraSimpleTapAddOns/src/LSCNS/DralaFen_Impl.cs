@@ -251,6 +251,7 @@ namespace Evritra.SimpleTapAddOns.LSCNS
                     m_LSCViewModel = new LSCViewModel(this);
                 }
                 mLSCUI = new DralaFen_UI();
+                mLSCUI.closeButton.MouseUp += OnMouseUpClose;
                 string alertFilepath = m_LSCViewModel.GetAlertFilePath(TileInfoCollection[StrXmlStatusPath]);
                 // Launch the tool directly only when there is no alert file, the health tool is
                 // installed, and the backup tool is not; in every other case the alert view is

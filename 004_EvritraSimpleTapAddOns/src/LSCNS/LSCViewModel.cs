@@ -203,10 +203,6 @@ namespace Evritra.SimpleTapAddOns.LSCNS
                     {
                         CLog.writeException(UnableToLaunchSBA, StrLaunchSBATool);
                     }
-
-                    // Runs whether or not the launch succeeded. On success, LaunchTool has already
-                    // minimized once.
-                    MiniMiseSimpleTap();
                 }
                 catch (Exception ex)
                 {
@@ -587,18 +583,8 @@ namespace Evritra.SimpleTapAddOns.LSCNS
                             continue;
                         }
                         // AppIds and AppNames are paired by position, and ids are compared
-                        // upper-cased, so the configured ids must be upper-case. An id listed
-                        // after the second one matches neither branch and reuses the description
-                        // left over from the previous app.
-                        if (appState.ApplicationId.ToUpper() == AppIds[0])
-                        {
-                            strDescription = AppNames[0];                            
-                            var strBackUp = DralaFen_Impl.RetrieveCultureInfo(StrBackUp);
-                        }
-                        else if (appState.ApplicationId.ToUpper() == AppIds[1])
-                        {
-                            strDescription = AppNames[1];
-                        }
+                        // upper-cased, so the configured ids must be upper-case.
+                        strDescription = AppNames[Array.IndexOf(AppIds, appState.ApplicationId.ToUpper())];
                         SBAApps.Add(new SBATypeAlert() { Id = strImage, Description = strDescription });
                     }
                 }
