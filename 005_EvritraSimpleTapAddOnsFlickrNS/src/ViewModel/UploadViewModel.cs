@@ -911,6 +911,22 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
             }
         }
 
+        private RelayCommand m_UploadCommand;
+        /// <summary>
+        /// Bound to the Upload button; its parameter is the UploadCommandParameters the converter builds.
+        /// </summary>
+        public RelayCommand UploadCommand
+        {
+            get
+            {
+                if (m_UploadCommand == null)
+                {
+                    m_UploadCommand = new RelayCommand(param => this.UploadtoFlickr(param));
+                }
+                return m_UploadCommand;
+            }
+        }
+
         private RelayCommand m_CheckedCommand;
         /// <summary>
         /// This command will be binded to ischecked comamnd in xaml.
