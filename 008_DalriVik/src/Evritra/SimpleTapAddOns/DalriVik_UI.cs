@@ -29,7 +29,7 @@ namespace Evritra.SimpleTapAddOns
     /// <summary>
     /// Class - DalriVik_UI
     /// </summary>
-    public partial class DalriVik_UI : UserControl, IDisposable
+    public partial class DalriVik_UI : UserControl, IDisposable, IMediaSource
     {
         #region Properties
         /// <summary>
@@ -152,21 +152,21 @@ namespace Evritra.SimpleTapAddOns
         {
             try
             {
-                GalleryInact = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/GalleryInact.png"));
-                GalleryAct = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/GalleryAct.png"));
-                GalleryHover = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/GalleryRollo.png"));
-                ListInact = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/ListInact.png"));
-                ListAct = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/ListAct.png"));
-                ListHover = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/ListRollo.png"));
-                MaxInact = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/MaxInact.png"));
-                MaxAct = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/MaxAct.png"));
-                MaxHover = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/MaxRollo.png"));
-                MaximizeInact = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/MaximizeInact.png"));
-                MaximizeAct = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/MaximizeAct.png"));
-                MaximizeHover = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/MaximizeRollo.png"));
-                RestoreInact = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/RestoreInact.png"));
-                RestoreAct = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/RestoreAct.png"));
-                RestoreHover = new BitmapImage(new Uri(@"pack://application:,,/DalriVik;component/Images/RestoreRollo.png"));
+                GalleryInact = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/GalleryInact.png"));
+                GalleryAct = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/GalleryAct.png"));
+                GalleryHover = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/GalleryRollo.png"));
+                ListInact = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/ListInact.png"));
+                ListAct = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/ListAct.png"));
+                ListHover = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/ListRollo.png"));
+                MaxInact = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/MaxInact.png"));
+                MaxAct = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/MaxAct.png"));
+                MaxHover = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/MaxRollo.png"));
+                MaximizeInact = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/MaximizeInact.png"));
+                MaximizeAct = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/MaximizeAct.png"));
+                MaximizeHover = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/MaximizeRollo.png"));
+                RestoreInact = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/RestoreInact.png"));
+                RestoreAct = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/RestoreAct.png"));
+                RestoreHover = new BitmapImage(new Uri(@"pack://application:,,,/DalriVik;component/Images/RestoreRollo.png"));
 
 
                 maxButtonImage1.Source = MaxAct;
@@ -197,9 +197,13 @@ namespace Evritra.SimpleTapAddOns
                 DirectoryInfo dir = new DirectoryInfo(path);
                 
 
+                // The panel is itself the Media Player Library source.
+                Initialize(this.CoverListView);
+                SetSourceActive(true);
+
                 // Every DLL in that folder except the WMP interop is loaded and searched for a
-                // type named exactly "Source". Initialize and SetSourceActive run once for each
-                // DLL that has one, and the last instance created stays in obj. An exception from
+                // type named exactly "Source". Each one found is initialized on the same list and
+                // made active, and the last instance created stays in obj. An exception from
                 // any load or GetTypes jumps to the catch, leaving the labels and tooltips below
                 // unset.
                 foreach (FileInfo file in dir.GetFiles("*.dll"))
@@ -213,13 +217,13 @@ namespace Evritra.SimpleTapAddOns
                             if (mytypes[i].Name.Equals("Source"))
                             {
                                 obj = Activator.CreateInstance(mytypes[i]) as IMediaSource;
-                                obj.SourceWorking += MainWindow_SourceWorking;
-                                Initialize(this.CoverListView);
-                                SetSourceActive(true);
                                 if (obj == null)
                                 {
                                     break;
                                 }
+                                obj.SourceWorking += MainWindow_SourceWorking;
+                                obj.Initialize(this.CoverListView);
+                                obj.SetSourceActive(true);
                                 last_selected = obj;
                                 break;
                             }
@@ -530,7 +534,7 @@ namespace Evritra.SimpleTapAddOns
                         string cptpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Evritra\\SimpleTap\\DalriVik";
                         fileName = Path.Combine(cptpath, fileName);
                         FileStream newFile = new FileStream(fileName, System.IO.FileMode.OpenOrCreate);
-                        TiffBitmapEncoder encoder = new TiffBitmapEncoder();
+                        JpegBitmapEncoder encoder = new JpegBitmapEncoder();
 
                         encoder.Frames.Add(BitmapFrame.Create(rBitmap));
                         encoder.Save(newFile);
@@ -606,7 +610,7 @@ namespace Evritra.SimpleTapAddOns
                 try
                 {
                     vid.Owner = this;
-                    vid.FileType = MediaType.Audio;
+                    vid.FileType = MediaType.Video;
                     vid.File = file;
                     vid.Title = title;
                     vid.Artist = artist;
@@ -709,6 +713,15 @@ namespace Evritra.SimpleTapAddOns
                 {
                     string str = ex.ToString();
                 }
+            }
+
+            /// <summary>
+            /// Runs on the UI thread when the playlist read and the library scan are done.
+            /// </summary>
+            private void worker_Completed(object sender, RunWorkerCompletedEventArgs e)
+            {
+                if (e.Error != null)
+                    CLog.writeException(e.Error.Message, "worker_Completed", e.Error, 0, null, null);
             }
 
             /// <summary>

@@ -114,6 +114,7 @@ namespace DalriVik.SimpleTapAddOns.ViewModel
                 {
                     foreach (System.Xml.XmlNode node in viewmodelNode)
                     {
+                        Value = string.Empty;
                         // North America takes enabled entries marked isworldwide='false'; every
                         // other region takes enabled entries marked 'true'.
                         if (Evritra.SimpleTapAddOns.DalriVik_Impl.IsNorthAmericaRegion)                       
@@ -370,15 +371,15 @@ namespace DalriVik.SimpleTapAddOns.ViewModel
                     if (GlobalNetFlixObj != null)
                     {
                         ((NetFlixViewModel)GlobalNetFlixObj).BackGroundColor = m_brushInActive;
-                        ((NetFlixViewModel)GlobalNetFlixObj).SecondVisiblity = Visibility.Hidden;
-                        ((NetFlixViewModel)GlobalNetFlixObj).AggregatetileviewModel.SecondVisiblity = Visibility.Hidden;
+                        ((NetFlixViewModel)GlobalNetFlixObj).ThirdVisiblity = Visibility.Hidden;
+                        ((NetFlixViewModel)GlobalNetFlixObj).AggregatetileviewModel.ThirdVisiblity = Visibility.Hidden;
                     }
                     AggregateTileBaseViewModel GlobalClickerObj = ProvidersList.Where(temp => temp.Key.ToString() == "ClickerViewModel").Select(temp => temp.Value).FirstOrDefault();
                     if (GlobalClickerObj != null)
                     {
                         ((ClickerViewModel)GlobalClickerObj).BackGroundColor = m_brushInActive;
-                        ((ClickerViewModel)GlobalClickerObj).ThirdVisiblity = Visibility.Hidden;
-                        ((ClickerViewModel)GlobalClickerObj).AggregatetileviewModel.ThirdVisiblity = Visibility.Hidden;
+                        ((ClickerViewModel)GlobalClickerObj).SecondVisiblity = Visibility.Hidden;
+                        ((ClickerViewModel)GlobalClickerObj).AggregatetileviewModel.SecondVisiblity = Visibility.Hidden;
                     }
                     GlobalNetFlixObj = null;
                     GlobalClickerObj = null;
