@@ -109,9 +109,9 @@ namespace Evritra.SimpleTapAddOns.MessageCenterPlusNS.ViewModel
         private string m_SelectedOption = "dismissdefault";
         private Dictionary<string, string> ComboDismiss;
         /// <summary>
-        /// The switch passed to the settings tool. It starts with a non-ASCII dash.
+        /// The switch passed to the settings tool.
         /// </summary>
-        private string m_StartApplication = "–startapplication";
+        private string m_StartApplication = "-startapplication";
         private string m_SettingOption = "page=basic";
         private WindowsFormsHost m_MyContainer;
         private DispatcherOperation oop;
