@@ -37,7 +37,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.View
         {
             if (DataContext == null) return;
             string address = (string)DataContext.GetType().GetProperty("BrowserURL").GetValue(DataContext, null);
-            if (!string.IsNullOrEmpty(address)) browser.Navigate(new Uri(address));
+            if (!string.IsNullOrEmpty(address)) browser.Source = new Uri(address);
         }
 
         private void browser_Navigated(object sender, NavigationEventArgs e)
