@@ -3,6 +3,8 @@ using System.Collections;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Xml;
 using Evritra.TELREVEX.Core.Logging;
 using FileFuncs = Evritra.SimpleTapResources.FileFuncs;
@@ -105,6 +107,14 @@ namespace Evritra.SimpleTap.AddonInfo
             return null != element && String.Equals(element.InnerText.Trim(), value, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// The first declared of the names a value goes by (Plugin, not PLUGIN or Dynamic).
+        /// </summary>
+        private static string name(Enum value)
+        {
+            return value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).First(f => value.Equals(f.GetValue(null))).Name;
+        }
+
         private static XmlElement writeTile(XmlDocument doc, TileInfo tileInfo)
         {
             XmlElement tile = doc.CreateElement("Tile");
@@ -113,8 +123,8 @@ namespace Evritra.SimpleTap.AddonInfo
             add(tile, "Company", tileInfo.Company);
             add(tile, "TileName", tileInfo.TileName);
             add(tile, "Description", tileInfo.Description);
-            add(tile, "Type", tileInfo.Type.ToString());
-            add(tile, "SpecialLauncherType", tileInfo.SpecialLauncherType.ToString());
+            add(tile, "Type", name(tileInfo.Type));
+            add(tile, "SpecialLauncherType", name(tileInfo.SpecialLauncherType));
             add(tile, "Assembly", tileInfo.Assembly);
             add(tile, "Parameters", tileInfo.Parameters);
             add(tile, "PluginType", tileInfo.PluginType);

@@ -135,6 +135,7 @@ namespace SimpleTap.Tests
             stored.StringTable["SearchUrlPart1"] = "http://127.0.0.1/w/api.php?search=";
 
             Assert.True(SimpleTapXmlPackage.StoreXmlInfo(stored));
+            Assert.Contains("<Type>Plugin</Type>", File.ReadAllText(stored.XmlFileName));
             Assert.True(TileLoader.parseXml(stored.XmlFileName, out TileInfo[] tiles));
 
             TileInfo read = Assert.Single(tiles);
