@@ -68,7 +68,7 @@ namespace Evritra.SimpleTap {
                 Company = string.Empty,
                 IsCurrent = false,
                 PathToTheme = custom.Source,
-                ThemeType = ThemeTypes.Internal,
+                ThemeType = ThemeTypes.CustomBackground,
                 Info = new ThemeInfo() {
                     AltImage = custom.Source,
                     Assembly = string.Empty,

@@ -47,7 +47,9 @@ namespace Evritra.SimpleTap
         BottomRight,
         LeftTop,
         LeftMiddle,
-        LeftBottom
+        LeftBottom,
+        LeftCenter = LeftMiddle,
+        RightCenter = RightMiddle
     }
     /// <summary>
     /// Undocked is last, so a default-initialised value reads as DockTop.
@@ -87,12 +89,15 @@ namespace Evritra.SimpleTap
     {
         NotOnEdge,
         Left,
-        Right
+        Right,
+        NoEdge = NotOnEdge,
+        None = NotOnEdge
     }
     public enum SortDirection
     {
         Asc,
-        Desc
+        Desc,
+        Asce = Asc
     }
     /// <summary>
     /// Stages a workspace passes through from startup to being docked, bouncing or dragged.
@@ -141,7 +146,9 @@ namespace Evritra.SimpleTap
     public enum ToggleState
     {
         tsOn,
-        tsOff
+        tsOff,
+        On = tsOn,
+        tsTurnOff = tsOff
     }
     public enum UpdateResult
     {

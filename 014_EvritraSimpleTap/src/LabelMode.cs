@@ -7,6 +7,7 @@ namespace Evritra.SimpleTap
 	{
 		ReadOnlyDoubleClickRequiredToEdit,
 		ReadOnlySingleClickRequiredToEdit,
-		Edit
+		Edit,
+		ReadOnlyNoBorder = ReadOnlyDoubleClickRequiredToEdit
 	}
 }

@@ -223,7 +223,7 @@ namespace Evritra.SimpleTap
                                     SimpleTapStatus.SimpleTapDesktopIsValid && SimpleTapStatus.SimpleTapDesktop.WorkspacesIsValid)
                                 {
 
-                                    if (ZoomState.Normal == SimpleTapStatus.ZoomedState)
+                                    if (WorkspaceZoomedState.ZoomedIn == SimpleTapStatus.ZoomedState)
                                     {
                                         iWorkspace = SimpleTapStatus.ActiveWorkspace.MyIndex;  
                                     }
@@ -410,7 +410,7 @@ namespace Evritra.SimpleTap
                     SimpleTapStatus.SimpleTapDesktop.WorkspaceRibbon.FlickAnimationCompleted += new EventHandler(Flick_Completed);
 
                     // not in zoomed out mode, we need to do handling here, otherwise, it will handle it below
-                    if (ZoomState.Normal == SimpleTapStatus.ZoomedState)
+                    if (WorkspaceZoomedState.ZoomedIn == SimpleTapStatus.ZoomedState)
                     {
                         // PrepareToMoveTile runs on the UI thread. The second true stops the
                         // prompt to create a new workspace while sliding.
@@ -466,7 +466,7 @@ namespace Evritra.SimpleTap
             {
                 SimpleTapStatus.SimpleTapDesktop.WorkspaceRibbon.FlickAnimationCompleted -= new EventHandler(Flick_Completed);
 
-                if (ZoomState.Normal == SimpleTapStatus.ZoomedState)
+                if (WorkspaceZoomedState.ZoomedIn == SimpleTapStatus.ZoomedState)
                 {
                     SimpleTapStatus.SimpleTapDesktop.Dispatcher.Invoke(FinishMove);
                     // After the move finishes, the source becomes the newly active workspace, so

@@ -2274,7 +2274,7 @@ namespace Evritra.SimpleTap
 						Canvas.SetTop( this, CurrentPoint.Y );
 
 						// If the container window is zoomed, we don't want to actually update our tile neighbors...
-						if ( ZoomedStates.NotZoomed == SimpleTapStatus.ZoomedState )
+						if ( WorkspaceZoomedState.ZoomedIn == SimpleTapStatus.ZoomedState )
 						{
 							// At any zoom other than NotZoomed, neighbours, group dragging and
 							// join lines are skipped, but this tile's own position is still
@@ -2808,7 +2808,7 @@ namespace Evritra.SimpleTap
 					if ( null != TileInfo )
 					{
 						// Off shows the normal images; any other state shows the toggle images.
-						if ( TileToggle.ToggleStates.Off == tt.State )
+						if ( ToggleState.tsOff == tt.State )
 						{
 							ImageUtilities.setImage( ref this.m_imgIcon, TileInfo.Image );
 							ImageUtilities.setImage( ref this.imgBackground, TileInfo.BackgroundImage );
@@ -3722,7 +3722,7 @@ namespace Evritra.SimpleTap
 					null != e.OldFocus  &&
 					SimpleTapStatus.ActiveWorkspaceIsValid &&
 					SimpleTapStatus.SimpleTapDesktopIsValid &&
-					ZoomedStates.NotZoomed == SimpleTapStatus.ZoomedState )
+					WorkspaceZoomedState.ZoomedIn == SimpleTapStatus.ZoomedState )
 				{
 					Workspace ws = SimpleTapStatus.ActiveWorkspace;
 

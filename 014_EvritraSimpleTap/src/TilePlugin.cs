@@ -24,6 +24,11 @@ namespace Evritra.SimpleTap
 
         private const double dFlyoutPadding = 24.0;
 
+        /// <summary>
+        /// The position of an add-on that places its own UI: the host does not move it.
+        /// </summary>
+        private const Position m_defaultPosition = Position.Custom;
+
         private int CloseImageMargin = 3;
 
         private Assembly m_loadedAssembly;
@@ -412,12 +417,10 @@ namespace Evritra.SimpleTap
                                     bool bIsFlyout = false;
                                     if (null != TileInfo.ContainedBrowser)
                                     {
-                                        // bIsFlyout is set when the contained browser's default
-                                        // mode is anything other than Flyout, so a Flyout default
-                                        // leaves it false and takes the bordered
-                                        // inline/full-screen path below; the name reads the
-                                        // opposite way.
-                                        if (TileInfo.ContainedBrowser.DefaultMode.Value != ContainedBrowserType.Flyout)
+                                        // A contained browser whose default mode is Flyout is
+                                        // positioned beside its tile; the others take the
+                                        // bordered inline/full-screen path below.
+                                        if (TileInfo.ContainedBrowser.DefaultMode.Value == ContainedBrowserType.Flyout)
                                         {
                                             bIsFlyout = true;
                                         }

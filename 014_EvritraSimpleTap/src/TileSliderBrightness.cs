@@ -195,7 +195,7 @@ namespace Evritra.SimpleTap
             try
             {
                 // The threshold comes from the tile's MaxOpenTimeInMs.
-                PerfTimer topt = new PerfTimer("Open: " + TileName, this.MaxOpenTimeInMs);
+                PerfTimer topt = new PerfTimer("Open: " + TileName, MaxOpenTimeInMs);
 
                 Canvas c = (Canvas)this.Parent;
                 if (null != c)

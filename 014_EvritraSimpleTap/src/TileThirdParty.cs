@@ -45,7 +45,7 @@ namespace Evritra.SimpleTap
                     string strPath;
                     string strError = "";
 
-                    if (TileLoader.getValidFilePath(TileInfo.XmlFileName, TileInfo.Assembly + ".dll", ref strError))
+                    if (TileLoader.getValidFilePath(TileInfo.XmlFileName, TileInfo.Assembly + ".dll", out strError))
                     {
                         // On success getValidFilePath puts the full path in strError, so the same
                         // variable holds either the path or the error text.

@@ -67,6 +67,12 @@ namespace Evritra.SimpleTap
 
         #region Data
 
+        public override void AsyncUpdateStatus()
+        {
+            // Callers must use updateStatus instead.
+            throw new System.NotSupportedException();
+        }
+
         public override void updateStatus()
         {
             try

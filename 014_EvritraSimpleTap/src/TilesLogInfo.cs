@@ -29,6 +29,19 @@ namespace Evritra.SimpleTap
         }
 
         /// <summary>
+        /// Hands the entry on to the shared log.
+        /// </summary>
+        public static bool writeError(string message, string methodName)
+        {
+            return CLog.writeError(message, methodName);
+        }
+
+        public static bool writeException(string message, string methodName, Exception exception)
+        {
+            return CLog.writeException(message, methodName, exception);
+        }
+
+        /// <summary>
         /// Returns true for any non-null collection, including an empty one. Only null is rejected.
         /// </summary>
         public static bool IsCollectionValid(Collection<Workspace> list)

@@ -465,7 +465,7 @@ namespace Evritra.SimpleTap
         {
             try
             {
-                if (SimpleTapStatus.ZoomedState == ZoomedState.NotZoomed)
+                if (SimpleTapStatus.ZoomedState == WorkspaceZoomedState.ZoomedIn)
                 {
                     SetOtherTilesZIndexBelowActiveTile();
                 }
@@ -892,7 +892,7 @@ namespace Evritra.SimpleTap
                     Microsoft.WindowsAPICodePack.Dialogs.TaskDialogStandardButtons.Cancel,
                     Microsoft.WindowsAPICodePack.Dialogs.TaskDialogStandardIcon.Warning, StringTable.permanentlyRemoveTile, "",
                     Startup.m_tcw != null ?new WindowInteropHelper(Startup.m_tcw).Handle : (IntPtr)0,
-                    out bDontShowAgain);
+                    ref bDontShowAgain);
 
                 // The "don't show again" choice is saved even when the user cancels, so later
                 // deletes stop asking.

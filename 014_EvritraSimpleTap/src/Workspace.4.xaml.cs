@@ -706,7 +706,7 @@ namespace Evritra.SimpleTap {
                                     // group is removed so it can be redrawn around the larger
                                     // group.
                                     if (false == tileWithLine.isMemberOfAnyGroup()) {
-                                        tileWithLine.TileInfo.JoinedGroup = tileBeingMoved.TileInfo.JoinedGroup = Workspace.GetNewJoinGroup();
+                                        tileWithLine.TileInfo.JoinedGroup = tileBeingMoved.TileInfo.JoinedGroup = GetNewJoinGroup();
                                     } else {
                                         tileBeingMoved.TileInfo.JoinedGroup = tileWithLine.TileInfo.JoinedGroup;
                                         removeJoinedGroup(tileWithLine.TileInfo.JoinedGroup);

@@ -480,6 +480,11 @@ namespace Evritra.SimpleTap
         private static WaitHandle[] m_waitHandles = null;
         private Thread m_threadSaveTilePositions = null;
 
+        /// <summary>
+        /// The handlers behind m_TileAnimationCompletedEvent.
+        /// </summary>
+        private EventHandler ck;
+
         #region ~Layout
 
         internal Canvas ZoomedOutCoverCanvas;
@@ -506,6 +511,18 @@ namespace Evritra.SimpleTap
             gridRoot.Children.Add(gridSpacer);
 
             Content = gridRoot;
+
+            // The zoomed-out cover takes taps and keyboard focus only while zoomed out.
+            ZoomedOutCoverCanvas.Visibility = Visibility.Collapsed;
+            ZoomedOutCoverCanvas.Background = System.Windows.Media.Brushes.Black;
+            ZoomedOutCoverCanvas.Focusable = true;
+            ZoomedOutCoverCanvas.MouseLeftButtonDown += ZoomedOutCover_MouseLeftButtonDown;
+            ZoomedOutCoverCanvas.MouseLeftButtonUp += ZoomedOutCover_MouseLeftButtonUp;
+            ZoomedOutCoverCanvas.GotKeyboardFocus += ZoomedOutCoverCanvas_GotKeyboardFocus;
+            ZoomedOutCoverCanvas.LostKeyboardFocus += ZoomedOutCoverCanvas_LostKeyboardFocus;
+            ZoomedOutCoverCanvas.KeyUp += ZoomedOutCover_KeyUp;
+            Loaded += UserControl_Loaded;
+            LostMouseCapture += UserControl_LostMouseCapture;
         }
 
         #endregion ~Layout

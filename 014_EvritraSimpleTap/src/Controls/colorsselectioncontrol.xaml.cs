@@ -1,5 +1,6 @@
 namespace Evritra.SimpleTap.Controls {
     using Evritra.TELREVEX.Core.Logging;
+    using TilesLogInfo = Evritra.SimpleTap.TilesLogInfo;
     using Evritra.SimpleTapResources;
     using System;
     using System.Collections.Generic;

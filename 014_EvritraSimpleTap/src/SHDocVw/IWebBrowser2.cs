@@ -5,10 +5,12 @@ namespace SHDocVw
 {
     /// <summary>
     /// The GUID and DispIds must match the COM interface exactly, or calls dispatch to the wrong
-    /// member.
+    /// member. Only the DispIds count: the members are called through IDispatch, since the
+    /// inherited members are not declared here.
     /// </summary>
     [ComImport]
     [Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("Name")]
     [TypeIdentifier]
     public interface IWebBrowser2 : IWebBrowserApp, IWebBrowser

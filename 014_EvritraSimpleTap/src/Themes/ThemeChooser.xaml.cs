@@ -18,6 +18,7 @@ namespace Evritra.SimpleTap.Themes
     using Evritra.SimpleTap.UserControls;
     using System.Windows.Markup;
     using Evritra.TELREVEX.Core.Logging;
+    using TilesLogInfo = Evritra.SimpleTap.TilesLogInfo;
     using Evritra.TELREVEX.CustomerFeedback.Manager;
 
     /// <summary>
@@ -918,7 +919,7 @@ namespace Evritra.SimpleTap.Themes
                     customManager.SetCustomThemeAsCurrent(customTheme);
 
                     // display the theme
-                    DisplayTheme(customTheme);
+                    DisplayTheme((Theme)customTheme);
 
                     // refresh the control to make the new image appear in the list
                     this.RefreshView();

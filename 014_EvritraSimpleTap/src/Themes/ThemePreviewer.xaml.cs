@@ -11,7 +11,6 @@ namespace Evritra.SimpleTap.Themes
     /// <summary>
     /// Interaction logic for ThemePreviewer.xaml
     /// </summary>
-    public delegate void ThemeSelectedControlHandler(object sender, EventArgs e);
     public partial class ThemePreviewer : UserControl
     {
         private bool m_Selected = false;

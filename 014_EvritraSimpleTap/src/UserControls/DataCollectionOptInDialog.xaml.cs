@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Evritra.SimpleTapResources;
+using StringTables = Evritra.SimpleTapResources.StringTables;
 
 namespace Evritra.SimpleTap.UserControls
 {

@@ -8,6 +8,7 @@ namespace Evritra.SimpleTap.Wizard
     using IO = System.IO;
     using Evritra.SimpleTapResources;
     using Evritra.TELREVEX.Core.Logging;
+    using TilesLogInfo = Evritra.SimpleTap.TilesLogInfo;
     using Evritra.SimpleTap.AddonInfo;
 
     /// <summary>

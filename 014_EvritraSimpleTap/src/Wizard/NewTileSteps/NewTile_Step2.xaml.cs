@@ -34,7 +34,7 @@ namespace Evritra.SimpleTap.Wizard.NewTileSteps
                 {
                     // This call may block on the network, so the first read should come from the
                     // background worker started in the constructor and not from the UI thread.
-                    _isConnectedToInternet = new Evritra.TELREVEX.Core.File.InternetConnectivity().IsConnected;
+                    _isConnectedToInternet = new InternetConnectivity().IsConnected;
                     _hasInternetConnectionBeenChecked = true;
                 }
                 return _isConnectedToInternet;
