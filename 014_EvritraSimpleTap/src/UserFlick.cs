@@ -60,7 +60,7 @@ namespace Evritra.SimpleTap
         private int m_iEnd = 0;
         private int m_iMaxSize = 0;
         /// <summary>
-        /// Set by nothing shown, so Direction always compares against slot 1.
+        /// Set once the ring has been filled, from when Direction compares against the oldest slot.
         /// </summary>
         private bool m_bWrapped = false;
         private long m_lLastMoveTime = 0;
@@ -183,6 +183,7 @@ namespace Evritra.SimpleTap
                 }
 
                 // After m_iMaxSize the index wraps to 1, never to 0. With size 5: 5+1 gives 1.
+                m_bWrapped |= (m_iEnd + 1 > m_iMaxSize);
                 m_iEnd = GetRealIndex(m_iEnd + 1);
                 m_MousePositions[m_iEnd] = mouseLocation;
                 m_lLastMoveTime = lLastMoveTime;

@@ -79,14 +79,11 @@ namespace Evritra.SimpleTap.Themes
             if (_maximumLimit < 1)
             {
                 int count = 0;
-                if (RegistryFuncs.getRegistryInt(Registry.CurrentUser, themesRegistryPath, "MaxCustomThemes", ref count, iDefaultMaximumLimit))
+                if (!RegistryFuncs.getRegistryInt(Registry.CurrentUser, themesRegistryPath, "MaxCustomThemes", ref count, iDefaultMaximumLimit))
                 {
-                    _maximumLimit = count;
+                    CLog.writeWarning("MaxCustomThemes not found in registry, using default value " + iDefaultMaximumLimit, TilesLogInfo.methodName());
                 }
-                else
-                {
-                    CLog.writeWarning("MaxCustomThemes not found in registry, using default value 0", TilesLogInfo.methodName());
-                }
+                _maximumLimit = count;
             }
             return _maximumLimit;
         }
