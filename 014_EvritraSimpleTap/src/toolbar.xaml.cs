@@ -20,7 +20,7 @@ namespace Evritra.SimpleTap
     /// </summary>
     public partial class toolbar : UserControl
     {
-        private const string IconFolder = "/SimpleTap;component/src/Resources/Toolbar/";
+        private const string IconFolder = "pack://application:,,,/SimpleTap;component/src/Resources/Toolbar/";
 
         private static readonly Guid ShopTileId = new Guid(UpdateNotifier.GuidOFAppShopTIle);
 
@@ -243,7 +243,7 @@ namespace Evritra.SimpleTap
 
         private ToolbarItem AddItem(string iconName, string toolTip, bool bAllowed, RoutedEventHandler click)
         {
-            BitmapSource icon = new BitmapImage(new Uri(IconFolder + iconName + ".png", UriKind.Relative));
+            BitmapSource icon = new BitmapImage(new Uri(IconFolder + iconName + ".png", UriKind.Absolute));
             ToolbarItem item = new ToolbarItem(icon, icon);
             item.Width = item.Height = 60;
             item.ToolTip = toolTip;
