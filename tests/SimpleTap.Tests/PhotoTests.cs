@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -20,7 +19,7 @@ namespace SimpleTap.Tests
     /// </summary>
     public class PhotoTests
     {
-        private static readonly int Port;
+        private static readonly string BaseUrl;
         private static Func<Dictionary<string, string>, string> reply;
         private static Dictionary<string, string> lastFields;
         private static byte[] lastPhoto;
@@ -29,20 +28,13 @@ namespace SimpleTap.Tests
         {
             public WebRequest Create(Uri uri)
             {
-                return WebRequest.CreateHttp("http://127.0.0.1:" + Port + uri.PathAndQuery);
+                return WebRequest.CreateHttp(BaseUrl + uri.PathAndQuery.Substring(1));
             }
         }
 
         static PhotoTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-            listener.Start();
-            new Thread(() => { while (true) Answer(listener.GetContext()); }) { IsBackground = true }.Start();
+            BaseUrl = TestEnvironment.StartListener(Answer);
             WebRequest.RegisterPrefix("https://api.flickr.com/", new ToListener());
         }
 
@@ -70,7 +62,6 @@ namespace SimpleTap.Tests
             bool signed = !fields.ContainsKey("api_sig") || fields["api_sig"] == Sign(fields);
             byte[] answer = Encoding.UTF8.GetBytes(signed ? reply(fields) : "<rsp stat=\"fail\"><err code=\"96\" msg=\"Invalid signature\"/></rsp>");
             context.Response.OutputStream.Write(answer, 0, answer.Length);
-            context.Response.Close();
         }
 
         private static string Sign(Dictionary<string, string> fields)

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using Evritra.SimpleTapAddOns.WikipediaNS;
 using Xunit;
 
@@ -22,27 +20,14 @@ namespace SimpleTap.Tests
 
         static WikipediaTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            BaseUrl = "http://127.0.0.1:" + port + "/";
-            var listener = new HttpListener();
-            listener.Prefixes.Add(BaseUrl);
-            listener.Start();
-            new Thread(() =>
+            BaseUrl = TestEnvironment.StartListener(context =>
             {
-                while (true)
-                {
-                    HttpListenerContext context = listener.GetContext();
-                    lastUserAgent = context.Request.Headers["User-agent"];
-                    lastMethod = context.Request.HttpMethod;
-                    context.Response.StatusCode = status;
-                    byte[] body = Encoding.UTF8.GetBytes("[\"" + context.Request.QueryString["search"] + "\",[\"Zürich\"]]");
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
+                lastUserAgent = context.Request.Headers["User-agent"];
+                lastMethod = context.Request.HttpMethod;
+                context.Response.StatusCode = status;
+                byte[] body = Encoding.UTF8.GetBytes("[\"" + context.Request.QueryString["search"] + "\",[\"Zürich\"]]");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+            });
         }
 
         [Fact]
