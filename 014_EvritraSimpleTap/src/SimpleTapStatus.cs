@@ -356,9 +356,7 @@ namespace Evritra.SimpleTap
         {
             get
             {
-                // The registry is read once and the result is cached. Later reads return the
-                // cached value even after the setter runs, because the setter writes only the
-                // registry and leaves _hasRunOnce as it is.
+                // The registry is read once and the result is cached; the setter updates both.
                 if (_hasRunOnce == null)
                 {
                     bool val = false;
@@ -379,6 +377,7 @@ namespace Evritra.SimpleTap
             }
             set
             {
+                _hasRunOnce = value;
                 RegistryFuncs.setRegistryBool(
                     "HasRunOnce",
                     value);

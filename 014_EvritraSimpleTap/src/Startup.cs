@@ -52,6 +52,18 @@ namespace Evritra.SimpleTap
         /// </summary>
         internal static bool IsShuttingDown { get; private set; }
 
+        /// <summary>
+        /// The tile named by /DELETETILE= (company\tile or the path of its XML), deleted once the
+        /// tiles are loaded (ActionToDoWhenLaunched.DeleteTile).
+        /// </summary>
+        internal static string TileToDelete { get; private set; }
+
+        public Startup()
+        {
+            // Styles the code looks up by key, reached from every window.
+            Resources.MergedDictionaries.Add((ResourceDictionary)LoadComponent(new Uri("/SimpleTap;component/src/Resources/SharedStyles.xaml", UriKind.Relative)));
+        }
+
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
@@ -92,10 +104,10 @@ namespace Evritra.SimpleTap
 
                 if (SimpleTapStatus.LaunchedInWatermarkMode)
                 {
-                    // Tiles stay hidden until the watermark is used.
+                    // Tiles stay hidden until the watermark is used; the watermark's load
+                    // animation makes the tile window (TouchWatermark.LoadAnimationCompleted).
                     TouchWatermarkWindow.EventWatermarkWindowVisible.Set();
                     CreateWatermarkWindow();
-                    Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(CreateTileContainerWindow));
                 }
                 else
                 {
@@ -371,7 +383,7 @@ namespace Evritra.SimpleTap
 
         /// <summary>
         /// The switches of FileFuncs: /WATERMARK, /CALLER=, /SHORTCUT=file, /MULTISHORTCUT=file|file...,
-        /// /S, /CLEANUP, /SETTINGS, /NEWTILEWIZARD and /OPENTILE=company\tile or file.
+        /// /S, /CLEANUP, /SETTINGS, /NEWTILEWIZARD, /OPENTILE= and /DELETETILE=company\tile or file.
         /// </summary>
         private static void ReadCommandLine(string[] args, List<string> shortcuts, ref bool bCleanup, ref bool bSilent)
         {
@@ -413,6 +425,11 @@ namespace Evritra.SimpleTap
                 else if (IsSwitch(arg, FileFuncs.strOpenTileCommandLineParam, out value))
                 {
                     SimpleTapStatus.TileToOpen = value;
+                }
+                else if (IsSwitch(arg, FileFuncs.strDeleteTileCommandLineParam, out value))
+                {
+                    SimpleTapStatus.CommandLineAction = ActionToDoWhenLaunched.DeleteTile;
+                    TileToDelete = value;
                 }
                 else if (IsSwitch(arg, FileFuncs.strCallerLaunchingSimpleTap, out value))
                 {

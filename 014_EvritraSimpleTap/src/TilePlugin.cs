@@ -871,18 +871,22 @@ namespace Evritra.SimpleTap
                                     top = rectTile.Bottom - height;
                                     break;
                                 case Position.South:
+                                case Position.BottomRight:
                                     left = rectTile.Left;
                                     top = rectTile.Bottom + containerPadding;
                                     break;
                                 case Position.SouthCenter:
+                                case Position.Bottom:
                                     left = rectTile.Left - (width - rectTile.Width) / 2;
                                     top = rectTile.Bottom + containerPadding;
                                     break;
                                 case Position.SouthWest:
+                                case Position.BottomLeft:
                                     left = rectTile.Right - width;
                                     top = rectTile.Bottom + containerPadding;
                                     break;
                                 case Position.West:
+                                case Position.Left:
                                     left = rectTile.Left - width - containerPadding;
                                     top = rectTile.Top;
                                     break;
@@ -906,7 +910,7 @@ namespace Evritra.SimpleTap
                             if (left < rectParent.Left)
                             {
                                 // Never blank out for leftside drop shadow
-                                if (Position.West == Position ||
+                                if (Position.West == Position || Position.Left == Position ||
                                     Position.WestCenter == Position ||
                                     Position.NorthWest == Position)
                                 {
@@ -956,9 +960,9 @@ namespace Evritra.SimpleTap
                             else if (top + height - 1 > rectParent.Bottom - 1)
                             {
                                 // Try on the top first.
-                                if (Position.South == Position ||
-                                    Position.SouthCenter == Position ||
-                                    Position.SouthWest == Position)
+                                if (Position.South == Position || Position.BottomRight == Position ||
+                                    Position.SouthCenter == Position || Position.Bottom == Position ||
+                                    Position.SouthWest == Position || Position.BottomLeft == Position)
                                 {
                                     inalt = rectTile.Top - height - containerPadding;
                                     if (inalt > 0)

@@ -1333,7 +1333,18 @@ namespace Evritra.SimpleTap
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                // The watermark fades in from the edge it docks to; the storyboard's Completed
+                // (LoadAnimationCompleted) then makes the tile window.
+                string edge = DockPosition == DockPosition.DockRight ? "Right" : DockPosition == DockPosition.DockTop ? "Top" :
+                              DockPosition == DockPosition.DockBottom ? "Bottom" : "Left";
+                ((Storyboard)FindResource("Load" + edge + "Storyboard")).Begin(this);
+            }
+            catch (Exception ex)
+            {
+                CLog.writeException("Unhandled exception", TilesLogInfo.methodName(), ex);
+            }
         }
     }
 }

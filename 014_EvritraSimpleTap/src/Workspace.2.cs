@@ -53,11 +53,10 @@ namespace Evritra.SimpleTap
                                 int workspaceNumber = tileInfoX.Workspace;
                                 if (SimpleTapStatus.SimpleTapDesktopIsValid)
                                 {
-                                    // Workspaces are appended one at a time until the count
-                                    // reaches the tile's workspace number. Example: 2 workspaces
-                                    // and Workspace 4 adds two more. The index check below still
-                                    // decides whether that index is reachable.
-                                    while (SimpleTapStatus.NumberOfWorkspaces < workspaceNumber)
+                                    // Workspaces are appended one at a time until the tile's
+                                    // workspace index exists. Example: 2 workspaces and Workspace 4
+                                    // adds three more.
+                                    while (SimpleTapStatus.NumberOfWorkspaces <= workspaceNumber)
                                     {
                                         SimpleTapStatus.SimpleTapDesktop.AddNewWorkspace(NewWorkspaceLocation.Right);
                                     }

@@ -1378,6 +1378,11 @@ namespace Evritra.SimpleTap
                     SimpleTapStatus.Toolbar.DisplaySettingsDialog();
                 }
             }
+            else if (SimpleTapStatus.CommandLineAction == ActionToDoWhenLaunched.DeleteTile)
+            {
+                SimpleTapStatus.CommandLineAction = ActionToDoWhenLaunched.Nothing;
+                RemoveTile(Startup.TileToDelete);
+            }
             
             if (SimpleTapStatus.ToolbarIsValid)
             {
@@ -2002,7 +2007,7 @@ namespace Evritra.SimpleTap
 
             // Applied only when the stored index is valid; otherwise returns false and leaves
             // ActiveWorkspace unchanged.
-            if(RegistryFuncs.getRegistryInt(Registry.CurrentUser, "Software\\Evritra\\SimpleTap\\Workspaces", "ActiveWorkspace", ref temp, 0) &&
+            if(RegistryFuncs.getRegistryInt(Registry.CurrentUser, "Software\\Evritra\\SimpleTap\\Settings", "Workspace", ref temp, 0) &&
                TilesLogInfo.IsCollectionIndexValid(m_Workspaces, temp))
             {
             SimpleTapStatus.ActiveWorkspace = m_Workspaces[temp];

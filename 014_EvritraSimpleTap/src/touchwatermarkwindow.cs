@@ -405,7 +405,7 @@ namespace Evritra.SimpleTap
                         if (null != m_EventWatermarkWindowVisible)
                         {
                             m_EventWatermarkWindowVisible.Close();
-                            m_EventWatermarkWindowVisible.Close();
+                            m_EventApplicationExit.Close();
                         }
                         else
                         {

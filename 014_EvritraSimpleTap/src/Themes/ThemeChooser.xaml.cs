@@ -79,9 +79,9 @@ namespace Evritra.SimpleTap.Themes
         /// <param name="e"></param>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Loaded builds the page panels again on top of those RefreshView already added in the
-            // constructor. pagePanel is not cleared here, so on the first load every page exists
-            // twice.
+            // Loaded builds the page panels again, in place of those RefreshView added in the
+            // constructor.
+            this.pagePanel.Children.Clear();
             CalcNumberOfPagesOfThemes();    //UserControl_Loaded
             SetPaginationInfo();
 
@@ -479,7 +479,7 @@ namespace Evritra.SimpleTap.Themes
             {
                 // The exact runtime type is compared, so subclasses of Button do not match.
                 if ((e.NewFocus.GetType() == typeof(Button)) ||
-                    (e.NewFocus.GetType() == typeof(WrapDirection)))
+                    (e.NewFocus.GetType() == typeof(WrapPanel)))
                 {
                     // we know we got keyboard focus because we clicked on a thumbnail
                     FrameworkElement selectedThumbnail = e.NewFocus as FrameworkElement;

@@ -7,11 +7,11 @@ namespace Evritra.SimpleTap.TileStore
     public class AddonsStore : IAddonsStore
     {
         /// <summary>
-        /// If the store call throws, the input document is returned unchanged.
+        /// If the store call throws, an empty document is returned: no updates.
         /// </summary>
         public XmlDocument CheckForUpdates(XmlDocument currentTiles)
         {
-            XmlDocument updatedTiles = currentTiles;
+            XmlDocument updatedTiles = new XmlDocument();
             try
             {
                 TileStatus status = new TileStatus();
