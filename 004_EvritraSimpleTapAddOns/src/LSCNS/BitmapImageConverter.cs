@@ -6,8 +6,7 @@ using System.Windows.Media.Imaging;
 namespace Evritra.SimpleTapAddOns.LSCNS
 {
     /// <summary>
-    /// Gives the image named by the parameter from the folder the value names, or from the
-    /// add-on's own Images folder when the value is not a folder path.
+    /// Gives the add-on's image named by the parameter, from its own Images folder.
     /// </summary>
     public class BitmapImageConverter : IValueConverter
     {
@@ -15,7 +14,7 @@ namespace Evritra.SimpleTapAddOns.LSCNS
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return new BitmapImage(new Uri((value as string ?? ImagePath) + parameter, UriKind.RelativeOrAbsolute));
+            return new BitmapImage(new Uri(ImagePath + parameter));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

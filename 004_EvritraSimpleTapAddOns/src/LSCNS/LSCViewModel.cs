@@ -202,6 +202,10 @@ namespace Evritra.SimpleTapAddOns.LSCNS
                     if (LaunchTool(SBALaunchPath, m_StartApplication + commandLineargs) == false)
                     {
                         CLog.writeException(UnableToLaunchSBA, StrLaunchSBATool);
+
+                        // Minimizes whether or not the launch succeeded; on success LaunchTool
+                        // has already done so.
+                        MiniMiseSimpleTap();
                     }
                 }
                 catch (Exception ex)
