@@ -16,16 +16,13 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Command
     }
 
     /// <summary>
-    /// A command parameter raised by an event: the picked item and the event's arguments.
+    /// A command parameter raised by an event of type TEventArgs: the picked item.
     /// </summary>
     public class EventCommandParameter<T, TEventArgs> : CommandParameter<T> where TEventArgs : EventArgs
     {
-        public EventCommandParameter(T customParameter, TEventArgs eventArgs)
+        public EventCommandParameter(T customParameter)
             : base(customParameter)
         {
-            EventArgs = eventArgs;
         }
-
-        public TEventArgs EventArgs { get; private set; }
     }
 }

@@ -9,7 +9,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Command
     /// <summary>
     /// Attached to an element in a view, runs Command when the named routed event ("Click",
     /// "TreeViewItem.Selected") is raised there, with an EventCommandParameter holding
-    /// CustomParameter and the event's arguments.
+    /// CustomParameter.
     /// </summary>
     public class EventCommandTrigger : Freezable, ICmdTrigger
     {
@@ -69,7 +69,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Command
         {
             if (Command != null)
             {
-                Command.Execute(new EventCommandParameter<object, RoutedEventArgs>(CustomParameter, e));
+                Command.Execute(new EventCommandParameter<object, RoutedEventArgs>(CustomParameter));
             }
         }
 

@@ -374,6 +374,10 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 {
                     setindex = 0;
                 }
+                else
+                {
+                    setindex = setindex++;
+                }
                 PlayVisibility = System.Windows.Visibility.Hidden;
                 PauseVisibility = System.Windows.Visibility.Visible;
                 SetTimer();
