@@ -12,10 +12,6 @@ namespace DalriVik.SimpleTapAddOns.ViewModel
     {
         private AggregateTileBaseViewModel m_AggregateTileViewModel = null;
 
-        public ClickerViewModel()
-        {
-        }
-
         public ClickerViewModel(AggregateTileBaseViewModel AggregateTileViewModel)
         {
             m_AggregateTileViewModel = AggregateTileViewModel;
