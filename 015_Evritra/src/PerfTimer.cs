@@ -42,17 +42,15 @@ public class PerfTimer
     }
 
     /// <summary>
-    /// Timing starts at construction, so create the timer right before the task being measured.
+    /// With the 50 ms threshold the other IsApplicable timers pass.
     /// </summary>
-    /// <summary>
-    /// The threshold the IsApplicable timers use.
-    /// </summary>
-    public const int DefaultMaxTimeInMs = 50;
-
-    public PerfTimer(string taskName) : this(taskName, DefaultMaxTimeInMs)
+    public PerfTimer(string taskName) : this(taskName, 50)
     {
     }
 
+    /// <summary>
+    /// Timing starts at construction, so create the timer right before the task being measured.
+    /// </summary>
     public PerfTimer(string taskName, int maxTimeInMs)
     {
         TaskName = taskName;

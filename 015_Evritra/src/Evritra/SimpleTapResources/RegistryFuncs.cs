@@ -51,29 +51,7 @@ namespace Evritra.SimpleTapResources
         /// </summary>
         public static bool getRegistryInt( RegistryKey hive, string strSubKey, string strValueName, ref int iValue )
         {
-            bool bFound = false;
-
-            try
-            {
-                using ( RegistryKey key = hive.OpenSubKey( strSubKey ) )
-                {
-                    if ( key != null )
-                    {
-                        object value = key.GetValue( strValueName );
-                        if ( value != null )
-                        {
-                            iValue = Convert.ToInt32( value, CultureInfo.InvariantCulture );
-                            bFound = true;
-                        }
-                    }
-                }
-            }
-            catch ( Exception ex )
-            {
-                CLog.writeException( "unhandled exception", TilesLogInfo.methodName(), ex );
-            }
-
-            return bFound;
+            return getRegistryValue( hive, strSubKey, strValueName, ref iValue, value => Convert.ToInt32( value, CultureInfo.InvariantCulture ) );
         }
 
         /// <summary>
@@ -106,6 +84,11 @@ namespace Evritra.SimpleTapResources
         /// </summary>
         public static bool getRegistryString( RegistryKey hive, string strSubKey, string strValueName, ref string strValue )
         {
+            return getRegistryValue( hive, strSubKey, strValueName, ref strValue, value => Convert.ToString( value, CultureInfo.InvariantCulture ) );
+        }
+
+        private static bool getRegistryValue<T>( RegistryKey hive, string strSubKey, string strValueName, ref T tValue, Func<object, T> convert )
+        {
             bool bFound = false;
 
             try
@@ -117,7 +100,7 @@ namespace Evritra.SimpleTapResources
                         object value = key.GetValue( strValueName );
                         if ( value != null )
                         {
-                            strValue = Convert.ToString( value, CultureInfo.InvariantCulture );
+                            tValue = convert( value );
                             bFound = true;
                         }
                     }
