@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Evritra.SimpleTap.AddOns;
 using Evritra.SimpleTap.AddonInfo;
@@ -149,6 +150,25 @@ namespace Evritra.SimpleTap
             string imageFileName = FileFuncs.removeIllegalFilenameCharacters(new Uri(Path.GetFullPath(filename))) + ".bmp";
             return TileLoader.BuildTileInfoFromFileName(filename, SpecialLauncherTile.ProvidedByFile, Math.Max(0, workspaceIndex),
                                                         icon, Path.GetFileNameWithoutExtension(filename), imageFileName, "Black");
+        }
+
+        /// <summary>
+        /// Escape closes what is open, or else hides the tiles (Workspace.HideContainer); Ctrl+Z
+        /// undoes the last tile move on the active workspace.
+        /// </summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (!e.Handled && Key.Escape == e.Key)
+            {
+                hideContainer();
+                e.Handled = true;
+            }
+            else if (!e.Handled && Key.Z == e.Key && ModifierKeys.Control == Keyboard.Modifiers && SimpleTapStatus.ActiveWorkspace != null)
+            {
+                SimpleTapStatus.ActiveWorkspace.doUndo();
+                e.Handled = true;
+            }
         }
 
         /// <summary>

@@ -1289,6 +1289,14 @@ namespace Evritra.SimpleTap
                             }
                         }
                     }
+                    // The user comes back to the workspace they were last on (SaveCurrentWorkspace).
+                    Dispatcher.Invoke((Action)delegate
+                    {
+                        if (GetActiveWorkspaceFromRegistry())
+                        {
+                            ScrollToWorkSpace(m_Workspaces.IndexOf(SimpleTapStatus.ActiveWorkspace));
+                        }
+                    }, null);
                     // The last UI step is handed to a WaitThread given WaitAfterLoadingTiles (1000
                     // ms). When tileArray or m_Workspaces is null this point is never reached, and
                     // FinalUserInterfacePrep does not run.

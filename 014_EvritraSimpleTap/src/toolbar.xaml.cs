@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using Evritra.SimpleTap.AddonInfo;
 using Evritra.SimpleTap.Themes;
 using Evritra.SimpleTap.TileStore;
+using Evritra.SimpleTap.UserControls;
 using Evritra.SimpleTap.Wizard.NewTileSteps;
 using Evritra.SimpleTapResources;
 using Evritra.SimpleTapResources.StringTables;
@@ -47,7 +48,7 @@ namespace Evritra.SimpleTap
             m_themesItem = AddItem("themes", StringTable.themes, policy.AllowChangeThemes, delegate { DisplayThemeChooser(); });
             m_patternsItem = AddItem("patterns", StringTable.alignTiles, policy.AllowMovingTiles, delegate { DisplayPatterns(); });
             AddItem("settings", StringTable.settings, policy.AllowChangeSetting, delegate { DisplaySettingsDialog(); });
-            TrashToolbarItem = AddItem("trash", StringTable.removeTile, true, null);
+            TrashToolbarItem = AddItem("trash", StringTable.removeTile, true, delegate { ShowTrashCanInstructions(); });
         }
 
         #region What the callers use
@@ -342,6 +343,24 @@ namespace Evritra.SimpleTap
             else
             {
                 CLog.writeError("The shop tile is not installed", TilesLogInfo.methodName());
+            }
+        }
+
+        /// <summary>
+        /// A click on the trash can explains it in a bubble beside it; a click on the bubble
+        /// closes it.
+        /// </summary>
+        private void ShowTrashCanInstructions()
+        {
+            if (SimpleTapStatus.ActiveCanvasIsValid)
+            {
+                Dock side = SimpleTapStatus.Orientation == ScreenOrientation.Portrait ? Dock.Left : Dock.Top;
+                TrashCanInstructions instructions = new TrashCanInstructions(StringTable.trashHelpText, SimpleTapStatus.ActiveCanvas, side);
+                Point position = instructions.GetDockingPosition(TrashToolbarItem);
+                Canvas.SetLeft(instructions, position.X);
+                Canvas.SetTop(instructions, position.Y);
+                instructions.MouseDown += delegate { instructions.Destroy(); };
+                instructions.AnimateOpen();
             }
         }
 
