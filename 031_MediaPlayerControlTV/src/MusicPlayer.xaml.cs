@@ -102,33 +102,5 @@ namespace MediaPlayerControlTV
             else
                 mediaElement.Stop();
         }
-
-        /// <summary>
-        /// Resumes the current item, or launches the list's first one when nothing was playing.
-        /// </summary>
-        private void playButton_Click(object sender, RoutedEventArgs e)
-        {
-            if (current != null)
-            {
-                mediaElement.Play();
-                SetPlayingState(PlayingStateType.Playing);
-            }
-            else if (coverListView != null)
-            {
-                coverListView.LaunchItem(0);
-            }
-        }
-
-        private void pauseButton_Click(object sender, RoutedEventArgs e)
-        {
-            mediaElement.Pause();
-            SetPlayingState(PlayingStateType.Paused);
-        }
-
-        private void stopButton_Click(object sender, RoutedEventArgs e)
-        {
-            mediaElement.Stop();
-            SetPlayingState(PlayingStateType.NotPlaying);
-        }
     }
 }
