@@ -26,7 +26,6 @@ namespace IWshRuntimeLibrary
 
         public WshShortcut(string fullName)
         {
-            FullName = fullName;
             TargetPath = string.Empty;
             if (File.Exists(fullName))
             {
@@ -34,9 +33,7 @@ namespace IWshRuntimeLibrary
             }
         }
 
-        public string FullName { get; private set; }
-
-        public string TargetPath { get; set; }
+        public string TargetPath { get; private set; }
 
         private static string ReadTarget(byte[] lnk)
         {

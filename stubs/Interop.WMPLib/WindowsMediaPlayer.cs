@@ -7,19 +7,14 @@ namespace WMPLib
 {
     public class WindowsMediaPlayer
     {
-        /// <summary>
-        /// Names the library folders, separated by the path separator; without it the library is
-        /// the user's videos and music folders.
-        /// </summary>
-        public const string LibraryVariable = "WMPLIB_LIBRARY";
-
         private static MediaLibrary library;
         private static readonly object libraryLock = new object();
 
         private readonly MediaLibrary m_library;
 
         /// <summary>
-        /// Every player of the process shares one library, read from the folders on first use.
+        /// Every player of the process shares one library, read from the user's videos and music
+        /// folders on first use.
         /// </summary>
         public WindowsMediaPlayer()
         {
@@ -27,10 +22,7 @@ namespace WMPLib
             {
                 if (library == null)
                 {
-                    string folders = Environment.GetEnvironmentVariable(LibraryVariable);
-                    library = new MediaLibrary(string.IsNullOrEmpty(folders)
-                        ? new[] { Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), Environment.GetFolderPath(Environment.SpecialFolder.MyMusic) }
-                        : folders.Split(new[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries));
+                    library = new MediaLibrary(new[] { Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), Environment.GetFolderPath(Environment.SpecialFolder.MyMusic) });
                 }
                 m_library = library;
             }

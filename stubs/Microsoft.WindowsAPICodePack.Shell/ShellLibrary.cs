@@ -8,14 +8,12 @@ using System.Windows.Forms;
 
 namespace Microsoft.WindowsAPICodePack.Shell
 {
-    public sealed class ShellLibrary : IEnumerable<ShellFileSystemFolder>, IDisposable
+    public sealed class ShellLibrary : IEnumerable<ShellFileSystemFolder>
     {
         private readonly List<ShellFileSystemFolder> folders = new List<ShellFileSystemFolder>();
 
-        private ShellLibrary(KnownFolder library, bool isReadOnly)
+        private ShellLibrary(KnownFolder library)
         {
-            Name = library.CanonicalName;
-            IsReadOnly = isReadOnly;
             foreach (string location in library.Locations)
             {
                 folders.Add(new ShellFileSystemFolder(location));
@@ -32,7 +30,7 @@ namespace Microsoft.WindowsAPICodePack.Shell
             {
                 throw new ArgumentException("The known folder is not a library.", "sourceKnownFolder");
             }
-            return new ShellLibrary(library, isReadOnly);
+            return new ShellLibrary(library);
         }
 
         /// <summary>
@@ -60,15 +58,6 @@ namespace Microsoft.WindowsAPICodePack.Shell
             }
         }
 
-        public string Name { get; private set; }
-
-        public bool IsReadOnly { get; private set; }
-
-        public int Count
-        {
-            get { return folders.Count; }
-        }
-
         public ShellFileSystemFolder this[int index]
         {
             get { return folders[index]; }
@@ -82,11 +71,6 @@ namespace Microsoft.WindowsAPICodePack.Shell
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
-        }
-
-        public void Dispose()
-        {
-            folders.Clear();
         }
     }
 }

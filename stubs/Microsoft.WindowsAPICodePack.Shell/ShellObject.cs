@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.WindowsAPICodePack.Shell.ShellObject, ShellContainer, ShellFolder and
+// Stand-in for Microsoft.WindowsAPICodePack.Shell.ShellObject, ShellContainer and
 // ShellFileSystemFolder of the Windows API Code Pack: shell items over plain file-system paths.
 using System;
 using System.Collections;
@@ -35,23 +35,6 @@ namespace Microsoft.WindowsAPICodePack.Shell
             get { return properties ?? (properties = new ShellProperties(this)); }
         }
 
-        /// <summary>
-        /// A folder gives a ShellFileSystemFolder, anything else a plain ShellObject.
-        /// </summary>
-        public static ShellObject FromParsingName(string parsingName)
-        {
-            string full = System.IO.Path.GetFullPath(parsingName);
-            if (Directory.Exists(full))
-            {
-                return new ShellFileSystemFolder(full);
-            }
-            if (File.Exists(full))
-            {
-                return new ShellObject(full);
-            }
-            throw new FileNotFoundException("No shell item at this path.", full);
-        }
-
         public override string ToString()
         {
             return Name;
@@ -85,17 +68,10 @@ namespace Microsoft.WindowsAPICodePack.Shell
         }
     }
 
-    public abstract class ShellFolder : ShellContainer
-    {
-        internal ShellFolder(string parsingName) : base(parsingName)
-        {
-        }
-    }
-
     /// <summary>
     /// A folder of the file system.
     /// </summary>
-    public class ShellFileSystemFolder : ShellFolder
+    public class ShellFileSystemFolder : ShellContainer
     {
         internal ShellFileSystemFolder(string path) : base(path)
         {

@@ -41,7 +41,7 @@ namespace Microsoft.WindowsAPICodePack.Shell.PropertySystem
                 get
                 {
                     string value = item is ShellContainer ? null : Path.GetExtension(item.ParsingName);
-                    return new ShellProperty<string>("System.FileExtension", value);
+                    return new ShellProperty<string>(value);
                 }
             }
         }
@@ -49,13 +49,10 @@ namespace Microsoft.WindowsAPICodePack.Shell.PropertySystem
 
     public class ShellProperty<T>
     {
-        internal ShellProperty(string canonicalName, T value)
+        internal ShellProperty(T value)
         {
-            CanonicalName = canonicalName;
             Value = value;
         }
-
-        public string CanonicalName { get; private set; }
 
         public T Value { get; private set; }
     }
