@@ -137,8 +137,7 @@ namespace SimpleTap.Tests
             logger.Info(() => marker + " info");
             logger.Debug(() => marker + " debug");
 
-            string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "Logs", "TELREVEX.log");
-            string written = string.Join("\n", Array.FindAll(File.ReadAllLines(log), line => line.Contains(marker)));
+            string written = string.Join("\n", Array.FindAll(TestEnvironment.LogText().Split('\n'), line => line.Contains(marker)));
             string source = "\t" + typeof(FileManagerTests) + "\t" + marker;
             Assert.Contains("\tCritical" + source + " fatal", written);
             Assert.Contains("\tError" + source + " error\tSystem.InvalidOperationException: boom", written);

@@ -13,12 +13,6 @@ namespace SimpleTap.Tests
 {
     public class ResourcesTests
     {
-        private static string LogText()
-        {
-            string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "Logs", "TELREVEX.log");
-            return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
-        }
-
         [Fact]
         public void PolicyFallsBackToTheLegacyValueUntilAMachinePolicyIsSet()
         {
@@ -110,7 +104,7 @@ namespace SimpleTap.Tests
             Thread.Sleep(20);
             timer.LogIfElapsedTimeGreaterThanThreshold();
 
-            string log = LogText();
+            string log = TestEnvironment.LogText();
             Assert.DoesNotContain(quick, log);
             Assert.Contains(PerfTimer.PerfIdentifier + ": " + slow, log);
         }
