@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Xml;
 using Evritra.TELREVEX.CustomerFeedback.Manager;
 using Microsoft.Win32;
 using Xunit;
@@ -9,17 +10,52 @@ using Xunit;
 namespace SimpleTap.Tests
 {
     /// <summary>
-    /// The agent's arguments, and its upload of the feedback queue to a listener on 127.0.0.1.
+    /// The feedback queue and its upload to a listener on 127.0.0.1, and the agent's arguments.
     /// </summary>
     [Collection("CustomerFeedback")]
     public class CustomerFeedbackTests
     {
-        private static readonly string serverUrl = TestEnvironment.StartListener(context => context.Request.InputStream.CopyTo(Stream.Null));
+        private const string FeedbackKey = @"HKEY_LOCAL_MACHINE\Software\Evritra\CustomerFeedback";
+        private static readonly List<string> received = new List<string>();
+        private static volatile int status = 200;
+        private static readonly string serverUrl = TestEnvironment.StartListener(context =>
+        {
+            using (var reader = new StreamReader(context.Request.InputStream))
+            {
+                string body = reader.ReadToEnd();
+                if (status == 200)
+                {
+                    lock (received) { received.Add(body); }
+                }
+            }
+            context.Response.StatusCode = status;
+        });
 
         private static string[] Queue()
         {
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "CustomerFeedback", "Queue");
             return Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+        }
+
+        [Fact]
+        public void QueuedEventsReachTheServerAndLeaveTheQueueAFailedUploadKeepsThem()
+        {
+            Registry.SetValue(FeedbackKey, "ServerUrl", serverUrl + "b/ss/suite/6");
+            string marker = Guid.NewGuid().ToString();
+            CustomerFeedbackManager.LogEvent("Consumer", new Dictionary<string, string> { { "events", "event1" }, { "pageName", marker } });
+
+            status = 500;
+            CustomerFeedbackManager.UploadEvents();
+            Assert.NotEmpty(Queue());
+
+            status = 200;
+            CustomerFeedbackManager.UploadEvents();
+            Assert.Empty(Queue());
+            string sent;
+            lock (received) { sent = received.Find(b => b.Contains(marker)); }
+            var request = new XmlDocument();
+            request.LoadXml(sent);
+            Assert.Equal("event1", request.SelectSingleNode("/request/events").InnerText);
         }
 
         [Fact]

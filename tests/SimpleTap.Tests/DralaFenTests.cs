@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Evritra.SimpleTapAddOns.LSCNS.Commands;
 using Evritra.SimpleTapAddOns.LSCNS.Model;
 using Microsoft.Win32;
 using Xunit;
@@ -37,6 +38,19 @@ namespace SimpleTap.Tests
             Assert.Equal(@"C:\Tools\LSC\", registry.GetLaunchPath(path, "InstallPath"));
             Assert.Equal("", registry.GetLaunchPath(path, "Other"));
             Assert.Equal("", registry.GetLaunchPath(path + @"\Missing", "InstallPath"));
+        }
+
+        [Fact]
+        public void RelayCommandRunsItsActionAndHonoursItsPredicate()
+        {
+            object received = null;
+            var command = new RelayCommand(p => received = p, p => (string)p == "yes");
+
+            command.Execute("yes");
+            Assert.Equal("yes", received);
+            Assert.True(command.CanExecute("yes"));
+            Assert.False(command.CanExecute("no"));
+            Assert.True(new RelayCommand(p => { }).CanExecute(null));
         }
     }
 }

@@ -137,7 +137,8 @@ namespace SimpleTap.Tests
             logger.Info(() => marker + " info");
             logger.Debug(() => marker + " debug");
 
-            string written = string.Join("\n", Array.FindAll(TestEnvironment.LogText().Split('\n'), line => line.Contains(marker)));
+            string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "Logs", "TELREVEX.log");
+            string written = string.Join("\n", Array.FindAll(File.ReadAllLines(log), line => line.Contains(marker)));
             string source = "\t" + typeof(FileManagerTests) + "\t" + marker;
             Assert.Contains("\tCritical" + source + " fatal", written);
             Assert.Contains("\tError" + source + " error\tSystem.InvalidOperationException: boom", written);

@@ -90,5 +90,16 @@ namespace SimpleTap.Tests
             Assert.False(Directory.Exists(folder));
             Assert.Null(Registry.CurrentUser.OpenSubKey(key));
         }
+
+        [Fact]
+        public void AFolderWithoutTileXmlIsLeft()
+        {
+            string folder = TestEnvironment.NewFolder();
+            File.WriteAllText(Path.Combine(folder, "notes.xml"), "<doc />");
+
+            Assert.Equal(1, RunInstaller(folder));
+
+            Assert.True(File.Exists(Path.Combine(folder, "notes.xml")));
+        }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Evritra.TELREVEX.Core.Logging;
 using GarbeDor;
 using Microsoft.Win32;
 using Xunit;
@@ -7,6 +9,19 @@ namespace SimpleTap.Tests
 {
     public class LoggingAndPolicyTests
     {
+
+        [Fact]
+        public void CLogEntryReachesTheLogFileWithLevelMethodAndException()
+        {
+            string marker = Guid.NewGuid().ToString();
+            Assert.True(CLog.writeException(marker, "Tests.Method", new InvalidOperationException("boom"), CLog.DONT_FLUSH_LOG));
+            string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "Logs", "TELREVEX.log");
+            string line = Array.Find(File.ReadAllLines(log), l => l.Contains(marker));
+            Assert.NotNull(line);
+            Assert.Contains("Error", line);
+            Assert.Contains("Tests.Method", line);
+            Assert.Contains("InvalidOperationException: boom", line);
+        }
 
         [Fact]
         public void GarbeDorTakesMachinePolicyThenUserPolicyThenPreferencesThenDefault()

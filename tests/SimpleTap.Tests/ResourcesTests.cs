@@ -13,6 +13,12 @@ namespace SimpleTap.Tests
 {
     public class ResourcesTests
     {
+        private static string LogText()
+        {
+            string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "Logs", "TELREVEX.log");
+            return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
+        }
+
         [Fact]
         public void PolicyFallsBackToTheLegacyValueUntilAMachinePolicyIsSet()
         {
@@ -104,7 +110,7 @@ namespace SimpleTap.Tests
             Thread.Sleep(20);
             timer.LogIfElapsedTimeGreaterThanThreshold();
 
-            string log = TestEnvironment.LogText();
+            string log = LogText();
             Assert.DoesNotContain(quick, log);
             Assert.Contains(PerfTimer.PerfIdentifier + ": " + slow, log);
         }

@@ -22,15 +22,6 @@ namespace SimpleTap.Tests
         }
 
         /// <summary>
-        /// What CLog has written so far (its file under the user's local application data).
-        /// </summary>
-        public static string LogText()
-        {
-            string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "Logs", "TELREVEX.log");
-            return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
-        }
-
-        /// <summary>
         /// Serves each request to handle from an HttpListener on a free port of 127.0.0.1 and
         /// returns its base address, ending in a slash.
         /// </summary>

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Evritra.SimpleTap.AddonInfo;
 using Microsoft.Win32;
 using Xunit;
@@ -55,6 +56,20 @@ namespace SimpleTap.Tests
             Assert.All(tiles, t => Assert.Equal(file, t.XmlFileName));
         }
 
+        [Theory]
+        [InlineData("<Tiles><Tile><Company>Evritra</Company><TileName>Alerts</TileName>")]
+        [InlineData("<Tiles><Tile><Company>Evritra</Company><TileName>Alerts</TileName><Type>Gadget</Type></Tile></Tiles>")]
+        [InlineData("<Tiles><Tile><TileName>Alerts</TileName><Type>Plugin</Type></Tile></Tiles>")]
+        [InlineData("<Tiles><Tile><Company>Evritra</Company><TileName>Alerts</TileName><Type>Plugin</Type><Order>first</Order></Tile></Tiles>")]
+        [InlineData("<Tiles />")]
+        public void AMalformedFileIsRefused(string xml)
+        {
+            string file = WriteXml(TestEnvironment.NewFolder(), "bad.xml", xml);
+
+            Assert.False(TileLoader.parseXml(file, out TileInfo[] tiles));
+            Assert.Empty(tiles);
+        }
+
         [Fact]
         public void InitTileInfoTakesWhatTheUserChangedAndLoadsTheIcon()
         {
@@ -91,6 +106,50 @@ namespace SimpleTap.Tests
         }
 
         [Fact]
+        public void GetValidFilePathFindsAnAssemblyBesideTheXmlOnly()
+        {
+            string folder = TestEnvironment.NewFolder();
+            string xml = WriteXml(folder, "tile.xml", TwoTiles);
+            File.WriteAllText(Path.Combine(folder, "DralaFen.dll"), "");
+
+            Assert.True(TileLoader.getValidFilePath(xml, "DralaFen.dll", out string found));
+            Assert.Equal(Path.Combine(folder, "DralaFen.dll"), found);
+
+            Assert.False(TileLoader.getValidFilePath(xml, "Missing.dll", out string missing));
+            Assert.Equal(Path.Combine(folder, "Missing.dll"), missing);
+        }
+
+        [Fact]
+        public void StoreXmlInfoThenParseGivesTheSameTile()
+        {
+            TileInfo stored = new TileInfo
+            {
+                ID = Guid.NewGuid(), Company = "Evritra", TileName = "Wikipedia", Description = "Encyclopedia",
+                Type = TileType.Plugin, Assembly = "Wikipedia.dll", PluginType = "Evritra.SimpleTapAddOns.WikipediaNS.Wikipedia_Impl",
+                Workspace = 1, Order = 4, JoinedGroup = 2, DelayFlyin = 300, EvritraDefault = true, Cultures = "en-US;US",
+                BackgroundColor = "Indigo", DateAdded = new DateTime(2011, 5, 6, 7, 8, 9, DateTimeKind.Utc), TileVersion = new Version(2, 1),
+                ContainedBrowser = new ContainedBrowserSettings("http://127.0.0.1/wiki"),
+                XmlFileName = Path.Combine(TestEnvironment.NewFolder(), "wikipedia.xml")
+            };
+            stored.ContainedBrowser.AlternateMode.Value = ContainedBrowserType.PopIn;
+            stored.StringTable["SearchUrlPart1"] = "http://127.0.0.1/w/api.php?search=";
+
+            Assert.True(SimpleTapXmlPackage.StoreXmlInfo(stored));
+            Assert.Contains("<Type>Plugin</Type>", File.ReadAllText(stored.XmlFileName));
+            Assert.True(TileLoader.parseXml(stored.XmlFileName, out TileInfo[] tiles));
+
+            TileInfo read = Assert.Single(tiles);
+            foreach (PropertyInfo member in typeof(TileInfo).GetProperties().Where(p => p.PropertyType.IsValueType || p.PropertyType == typeof(string) || p.PropertyType == typeof(Version)))
+            {
+                Assert.True(Equals(member.GetValue(stored), member.GetValue(read)), member.Name);
+            }
+            Assert.Equal("http://127.0.0.1/wiki", read.ContainedBrowser.Url);
+            Assert.Equal(ContainedBrowserType.Inline, read.ContainedBrowser.DefaultMode.Value);
+            Assert.Equal(ContainedBrowserType.PopIn, read.ContainedBrowser.AlternateMode.Value);
+            Assert.Equal("http://127.0.0.1/w/api.php?search=", read.StringTable["searchurlpart1"]);
+        }
+
+        [Fact]
         public void UpdateAndSaveXmlInfoReplacesOnlyThatTile()
         {
             string file = WriteXml(TestEnvironment.NewFolder(), "tiles.xml", TwoTiles);
@@ -103,6 +162,29 @@ namespace SimpleTap.Tests
             Assert.Equal(2, reread.Length);
             Assert.Equal("DralaFen.dll", reread[0].Assembly);
             Assert.Equal("/pictures/web.png", reread[1].AltImage);
+        }
+
+        [Fact]
+        public void BuildTileInfoFromFileNameForAProgramAndForAnAddress()
+        {
+            TileInfo program = TileLoader.BuildTileInfoFromFileName("/usr/bin/editor", SpecialLauncherTile.ProvidedByFile, 1, null, "Editor", "", "Blue");
+            Assert.Equal("$user", program.Company);
+            Assert.Equal(TileType.Launcher, program.Type);
+            Assert.Equal("/usr/bin/editor", program.Assembly);
+            Assert.Equal("Editor", program.TileLabel);
+            Assert.Equal(1, program.Workspace);
+            Assert.True(program.IsUserCreatedTile);
+            Assert.NotNull(program.BackgroundImage);
+
+            TileInfo web = TileLoader.BuildTileInfoFromFileName("http://127.0.0.1/", SpecialLauncherTile.RedirectedToDefaultBrowser, 0, null, "Home", "", "Red");
+            Assert.Equal(SpecialLauncherTile.EXTERNAL_BROWSER, web.SpecialLauncherType);
+            Assert.Equal("http://127.0.0.1/", web.Parameters);
+            Assert.Null(web.Assembly);
+            Assert.NotEqual(program.TileName, web.TileName);
+
+            TileInfo contained = TileLoader.BuildTileInfoFromFileName("http://127.0.0.1/", SpecialLauncherTile.IframeBrowser, 0, null, "Home", "", "Red");
+            Assert.Equal("containedbrowser", contained.Assembly);
+            Assert.Equal("http://127.0.0.1/", contained.ContainedBrowser.Url);
         }
 
         [Fact]
@@ -130,6 +212,23 @@ namespace SimpleTap.Tests
                 File.Delete(tile.XmlFileName);
                 File.Delete(Path.Combine(UserFolder(), "editor.bmp"));
             }
+        }
+
+        [Fact]
+        public void TheAddOnsFolderIsSearchedWithItsSubfoldersSkippingOtherXml()
+        {
+            // The loader's first folder is Add-ons beside the program; the test host has no entry
+            // program, so the folder is handed over as the loader does.
+            string addOns = TestEnvironment.NewFolder();
+            string folder = Path.Combine(addOns, "Evritra", "Alerts");
+            Directory.CreateDirectory(folder);
+            WriteXml(folder, "tiles.xml", TwoTiles);
+            WriteXml(folder, "DralaFen.xml", "<doc><members /></doc>");
+
+            ArrayList found = new ArrayList();
+            TileLoader.readFolder(addOns, found);
+
+            Assert.Equal(new[] { "Alerts", "Web" }, found.Cast<TileInfo>().Select(t => t.TileName));
         }
     }
 }
