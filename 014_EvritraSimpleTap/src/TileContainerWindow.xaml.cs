@@ -153,8 +153,7 @@ namespace Evritra.SimpleTap
         }
 
         /// <summary>
-        /// Escape closes what is open, or else hides the tiles (Workspace.HideContainer); Ctrl+Z
-        /// undoes the last tile move on the active workspace.
+        /// Escape closes what is open, or else hides the tiles (Workspace.HideContainer).
         /// </summary>
         protected override void OnKeyDown(KeyEventArgs e)
         {
@@ -162,11 +161,6 @@ namespace Evritra.SimpleTap
             if (!e.Handled && Key.Escape == e.Key)
             {
                 hideContainer();
-                e.Handled = true;
-            }
-            else if (!e.Handled && Key.Z == e.Key && ModifierKeys.Control == Keyboard.Modifiers && SimpleTapStatus.ActiveWorkspace != null)
-            {
-                SimpleTapStatus.ActiveWorkspace.doUndo();
                 e.Handled = true;
             }
         }
