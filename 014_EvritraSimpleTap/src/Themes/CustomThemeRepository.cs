@@ -79,11 +79,15 @@ namespace Evritra.SimpleTap.Themes
             if (_maximumLimit < 1)
             {
                 int count = 0;
-                if (!RegistryFuncs.getRegistryInt(Registry.CurrentUser, themesRegistryPath, "MaxCustomThemes", ref count, iDefaultMaximumLimit))
+                if (RegistryFuncs.getRegistryInt(Registry.CurrentUser, themesRegistryPath, "MaxCustomThemes", ref count, iDefaultMaximumLimit))
                 {
-                    CLog.writeWarning("MaxCustomThemes not found in registry, using default value " + iDefaultMaximumLimit, TilesLogInfo.methodName());
+                    _maximumLimit = count;
                 }
-                _maximumLimit = count;
+                else
+                {
+                    _maximumLimit = iDefaultMaximumLimit;
+                    CLog.writeWarning("MaxCustomThemes not found in registry, using default value 6", TilesLogInfo.methodName());
+                }
             }
             return _maximumLimit;
         }
