@@ -53,25 +53,5 @@ namespace SimpleTap.Tests
             Assert.True(File.Exists(Path.Combine(folder, theme.Info.Assembly)));
             Assert.True(File.Exists(Path.Combine(folder, theme.Info.AltImage)));
         }
-
-        [Fact]
-        public void AThemeLackingItsPreviewIsLeftOutAndTheOthersOfTheFileKept()
-        {
-            string folder = NewThemeFolder();
-            File.WriteAllText(Path.Combine(folder, "themes.xml"),
-                "<Themes>" +
-                "<Theme><Company>Evritra</Company><Name>NoPreview</Name><Assembly>t.dll</Assembly><PluginType>T.A</PluginType></Theme>" +
-                "<Theme><Company>Evritra</Company><Name>Blue</Name><Assembly>t.dll</Assembly><PluginType>T.B</PluginType><AltImage>b.png</AltImage>" +
-                "<Keywords>blue, calm</Keywords><StringTable><String Name=\"shade\">dark</String></StringTable></Theme>" +
-                "</Themes>");
-            File.WriteAllText(Path.Combine(folder, "broken.xml"), "<Themes><Theme>");
-
-            Theme theme = Assert.Single(ThemesIn(folder));
-
-            Assert.Equal("Blue", theme.Info.Name);
-            Assert.Equal("Blue", theme.Info.Title);
-            Assert.Equal(new[] { "blue", "calm" }, theme.Info.Keywords);
-            Assert.Equal("dark", theme.Info.StringTable["shade"]);
-        }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Xml;
 using Microsoft.Win32;
 using Evritra.SimpleTap.AddonInfo;
@@ -21,7 +19,7 @@ namespace Evritra.SimpleTap.Themes
     ///   &lt;Theme&gt;
     ///     &lt;Company&gt;Evritra&lt;/Company&gt; &lt;Name&gt;Default&lt;/Name&gt; &lt;Title&gt;...&lt;/Title&gt;
     ///     &lt;Assembly&gt;Evritra.Themes.dll&lt;/Assembly&gt; &lt;PluginType&gt;...&lt;/PluginType&gt; &lt;AltImage&gt;preview.png&lt;/AltImage&gt;
-    ///     (optional: Description, Copyright, Keywords, ReqdVersion, StringTable of String Name="key")
+    ///     (optional: StringTable of String Name="key")
     ///   &lt;/Theme&gt;
     /// &lt;/Themes&gt;
     /// </code>
@@ -123,8 +121,7 @@ namespace Evritra.SimpleTap.Themes
         }
 
         /// <summary>
-        /// The themes of one theme XML file; none for any other XML or a theme lacking Company,
-        /// Name, Assembly, PluginType or AltImage.
+        /// The themes of one theme XML file; none for any other XML.
         /// </summary>
         private static IEnumerable<Theme> ReadThemeFile(string xmlFile, string current)
         {
@@ -139,16 +136,10 @@ namespace Evritra.SimpleTap.Themes
                     {
                         ThemeInfo info = new ThemeInfo();
                         info.Name = Text(element, "Name");
-                        info.Title = Text(element, "Title") ?? info.Name;
-                        info.Description = Text(element, "Description");
-                        info.Copyright = Text(element, "Copyright");
+                        info.Title = Text(element, "Title");
                         info.Assembly = Text(element, "Assembly");
                         info.PluginType = Text(element, "PluginType");
                         info.AltImage = Text(element, "AltImage");
-                        info.Keywords = (Text(element, "Keywords") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(k => k.Trim()).ToArray();
-                        string version = Text(element, "ReqdVersion");
-                        info.ReqdVersion = (version != null) ? new Version(version) : null;
-                        info.SubpackageType = SubpackageType.Theme;
                         info.StringTable = new StringDictionary();
                         XmlElement stringTable = element["StringTable"];
                         if (stringTable != null)
@@ -165,17 +156,7 @@ namespace Evritra.SimpleTap.Themes
                         theme.ThemeType = ThemeTypes.Internal;
                         theme.Info = info;
                         theme.IsCurrent = string.Equals(theme.Company + "\\" + info.Name, current, StringComparison.OrdinalIgnoreCase);
-
-                        if (string.IsNullOrEmpty(theme.Company) || string.IsNullOrEmpty(info.Name) ||
-                            string.IsNullOrEmpty(info.Assembly) || string.IsNullOrEmpty(info.PluginType) ||
-                            string.IsNullOrEmpty(info.AltImage))
-                        {
-                            CLog.writeError("Incomplete theme in " + xmlFile, TilesLogInfo.methodName());
-                        }
-                        else
-                        {
-                            themes.Add(theme);
-                        }
+                        themes.Add(theme);
                     }
                 }
             }
