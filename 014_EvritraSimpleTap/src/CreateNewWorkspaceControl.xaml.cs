@@ -23,8 +23,7 @@ namespace Evritra.SimpleTap
 
         private void btnCreateNewWorkspace_Click(object sender, RoutedEventArgs e)
         {
-            if (SimpleTapStatus.SimpleTapDesktopIsValid &&
-                SimpleTapStatus.NumberOfWorkspaces < SimpleTapStatus.MaxWorkspacesAllowed)
+            if (SimpleTapStatus.SimpleTapDesktopIsValid)
             {
                 if (!SimpleTapStatus.SimpleTapDesktop.AddNewWorkspace(NewWorkspaceLocation.Right))
                 {

@@ -76,23 +76,9 @@ namespace Evritra.SimpleTap
                 try
                 {
                     using (MemoryStream stream = new MemoryStream(e.Result))
+                    using (Icon ico = new Icon(stream))
                     {
-                        try
-                        {
-                            using (Icon ico = new Icon(stream))
-                            {
-                                icon = ico.ToBitmap();
-                            }
-                        }
-                        catch (ArgumentException)
-                        {
-                            // Some sites serve a PNG or GIF under the icon's name.
-                            stream.Position = 0;
-                            using (Image image = Image.FromStream(stream))
-                            {
-                                icon = new Bitmap(image);
-                            }
-                        }
+                        icon = ico.ToBitmap();
                     }
                 }
                 catch (Exception ex)
