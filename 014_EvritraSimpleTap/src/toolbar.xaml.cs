@@ -327,22 +327,9 @@ namespace Evritra.SimpleTap
         private void OpenShop()
         {
             CloseToolbarPopup(false);
-            Tile shop = new TilesRepository().GetTile(ShopTileId);
-            if (shop != null && SimpleTapStatus.SimpleTapDesktopIsValid)
+            if (SimpleTapStatus.SimpleTapDesktopIsValid && SimpleTapStatus.SimpleTapDesktop.WorkspaceRibbon.OpenTile(ShopTileId))
             {
                 StoreButton.RemoveBadge();
-                foreach (Workspace workspace in SimpleTapStatus.SimpleTapDesktop.Workspaces)
-                {
-                    if (workspace != null && workspace.m_TileArray != null && workspace.m_TileArray.Contains(shop))
-                    {
-                        workspace.OpenTile(shop);
-                        break;
-                    }
-                }
-            }
-            else
-            {
-                CLog.writeError("The shop tile is not installed", TilesLogInfo.methodName());
             }
         }
 
