@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 
 namespace Evritra.Api.Lock
@@ -13,22 +12,11 @@ namespace Evritra.Api.Lock
         private static extern bool NativeLockWorkStation();
 
         /// <summary>
-        /// True when the lock was started; false when the system refused or has no such call.
+        /// True when the lock was started; false when the system refused.
         /// </summary>
         public static bool LockWorkStation()
         {
-            try
-            {
-                return NativeLockWorkStation();
-            }
-            catch (DllNotFoundException)
-            {
-                return false;
-            }
-            catch (EntryPointNotFoundException)
-            {
-                return false;
-            }
+            return NativeLockWorkStation();
         }
     }
 }
