@@ -58,6 +58,12 @@ namespace Evritra.SimpleTap
         /// </summary>
         internal static string TileToDelete { get; private set; }
 
+        /// <summary>
+        /// The tile XML named by /INSTALLADDON=, whose tiles are installed once the others are
+        /// loaded.
+        /// </summary>
+        internal static string TileToInstall { get; private set; }
+
         public Startup()
         {
             // Styles the code looks up by key, reached from every window.
@@ -383,7 +389,8 @@ namespace Evritra.SimpleTap
 
         /// <summary>
         /// The switches of FileFuncs: /WATERMARK, /CALLER=, /SHORTCUT=file, /MULTISHORTCUT=file|file...,
-        /// /S, /CLEANUP, /SETTINGS, /NEWTILEWIZARD, /OPENTILE= and /DELETETILE=company\tile or file.
+        /// /S, /CLEANUP, /SETTINGS, /NEWTILEWIZARD, /OPENTILE=, /DELETETILE=company\tile or file and
+        /// /INSTALLADDON=tile XML.
         /// </summary>
         private static void ReadCommandLine(string[] args, List<string> shortcuts, ref bool bCleanup, ref bool bSilent)
         {
@@ -430,6 +437,10 @@ namespace Evritra.SimpleTap
                 {
                     SimpleTapStatus.CommandLineAction = ActionToDoWhenLaunched.DeleteTile;
                     TileToDelete = value;
+                }
+                else if (IsSwitch(arg, FileFuncs.strInstallAddonCommandLineParam, out value))
+                {
+                    TileToInstall = value;
                 }
                 else if (IsSwitch(arg, FileFuncs.strCallerLaunchingSimpleTap, out value))
                 {
@@ -482,7 +493,7 @@ namespace Evritra.SimpleTap
         {
             try
             {
-                if (File.Exists(path) || Directory.Exists(path))
+                if (File.Exists(path))
                 {
                     TileInfo tileInfo = TileContainerWindow.BuildTileInfoForFile(path, RegistryFuncs.UsersLastWorkspace);
                     if (tileInfo == null || !SimpleTapXmlPackage.StoreXmlInfo(tileInfo))
@@ -492,7 +503,7 @@ namespace Evritra.SimpleTap
                 }
                 else
                 {
-                    CLog.writeError("File does not exist: " + path, TilesLogInfo.methodName());
+                    CLog.writeError("Not a file: " + path, TilesLogInfo.methodName());
                 }
             }
             catch (Exception ex)

@@ -111,21 +111,14 @@ namespace Evritra.SimpleTap
         }
 
         /// <summary>
-        /// Makes a tile of a file dropped on the watermark: a tile XML installs its tiles, any
-        /// other file gets a launcher tile on the active workspace.
+        /// Makes a tile of a file dropped on the watermark: a launcher tile on the active workspace.
         /// </summary>
         public static bool CreateTileFromFilename(string filename, HowAddingTile howAdding)
         {
             bool bSuccess = false;
             try
             {
-                TileInfo[] tileInfos;
-                if (string.Equals(Path.GetExtension(filename), ".xml", StringComparison.OrdinalIgnoreCase) &&
-                    TileLoader.parseXml(filename, out tileInfos))
-                {
-                    bSuccess = Workspace.InstallTile(filename, howAdding);
-                }
-                else if (SimpleTapStatus.ActiveWorkspaceIsValid)
+                if (SimpleTapStatus.ActiveWorkspaceIsValid)
                 {
                     TileInfo tileInfo = BuildTileInfoForFile(filename, SimpleTapStatus.ActiveWorkspace.MyIndex);
                     if (tileInfo != null)

@@ -736,7 +736,7 @@ namespace Evritra.SimpleTap
                             }
                             else { CLog.writeError("ActiveSlider is null", TilesLogInfo.methodName()); }
                         }
-                        else if (TileType.Launcher == tileType && ActiveTile.TileInfo.SpecialLauncherType != SpecialLauncherTile.Camera)
+                        else if (TileType.Launcher == tileType && ActiveTile.TileInfo.SpecialLauncherType != SpecialLauncherTile.Camera && ActiveTile.TileInfo.SpecialLauncherType != SpecialLauncherTile.ContainedBrowser)
                         {
                             if (ActiveTile.TileInfo.SpecialLauncherType == SpecialLauncherTile.Lock)
                             {
@@ -793,7 +793,7 @@ namespace Evritra.SimpleTap
                                 openCriticalToggle();
                             }
                         }
-                        else if (TileType.Plugin == tileType || ActiveTile.TileInfo.SpecialLauncherType == SpecialLauncherTile.Camera)
+                        else if (TileType.Plugin == tileType || ActiveTile.TileInfo.SpecialLauncherType == SpecialLauncherTile.Camera || ActiveTile.TileInfo.SpecialLauncherType == SpecialLauncherTile.ContainedBrowser)
                         {
                             m_tilePluginActive = ActiveTile as TilePlugin;
                             if (m_tilePluginActive != null)

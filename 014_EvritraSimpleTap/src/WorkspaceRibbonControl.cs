@@ -1391,6 +1391,10 @@ namespace Evritra.SimpleTap
                 SimpleTapStatus.CommandLineAction = ActionToDoWhenLaunched.Nothing;
                 RemoveTile(Startup.TileToDelete);
             }
+            if (!string.IsNullOrEmpty(Startup.TileToInstall))
+            {
+                Workspace.InstallTile(Startup.TileToInstall, HowAddingTile.installer);
+            }
             
             if (SimpleTapStatus.ToolbarIsValid)
             {
@@ -2077,6 +2081,14 @@ namespace Evritra.SimpleTap
                 // TileLoader is handed the list to fill. The list is returned even when empty and
                 // is never null.
                 TileLoader tileLoader = new TileLoader(tileInfoArray);
+                // The tiles of /INSTALLADDON= are left to Workspace.InstallTile once these are up.
+                foreach (TileInfo tileInfo in tileInfoArray.ToArray())
+                {
+                    if (File.Exists(Startup.TileToInstall) && string.Equals(Path.GetFullPath(tileInfo.XmlFileName), Path.GetFullPath(Startup.TileToInstall), StringComparison.OrdinalIgnoreCase))
+                    {
+                        tileInfoArray.Remove(tileInfo);
+                    }
+                }
             }
             return tileInfoArray;
         }
