@@ -205,7 +205,7 @@ namespace Evritra.SimpleTap
                 }
                 SimpleTapStatus.InitialTileAnimationCompleted = true;
 
-                m_tcw.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(() => SelfUpdate.automaticCheckForUpdate(m_tcw)));
+                m_tcw.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(CheckForUpdate));
             }
             catch (Exception ex)
             {
@@ -246,7 +246,8 @@ namespace Evritra.SimpleTap
             }
             TouchWatermarkWindow.EventWatermarkWindowVisible.Set();
 
-            if (!KeepAlive)
+            // An update hides the tiles for its download; CheckForUpdate ends the program after it.
+            if (!KeepAlive && !SelfUpdate.UpdateInProgress)
             {
                 closeTiles();
             }
@@ -554,8 +555,24 @@ namespace Evritra.SimpleTap
                     {
                         TouchWatermark.openSettings(LaunchDlgReason.TilesFirstRun);
                     }
-                    SelfUpdate.automaticCheckForUpdate(m_tcw);
+                    CheckForUpdate();
                 }));
+            }
+        }
+
+        /// <summary>
+        /// The self-update check: the prompt's settings link opens the settings dialog, and tiles
+        /// an update hid end the program as hiding them does.
+        /// </summary>
+        private static void CheckForUpdate()
+        {
+            if (UpdateResult.gotoSettings == SelfUpdate.automaticCheckForUpdate(m_tcw))
+            {
+                TouchWatermark.openSettings(LaunchDlgReason.TilesHelpMenu);
+            }
+            if (m_tcw != null && !m_tcw.IsVisible)
+            {
+                TilesHidden();
             }
         }
 

@@ -43,7 +43,7 @@ namespace Evritra.SimpleTap
 
             SimpleTapPolicy policy = SimpleTapPolicy.SimpleTapPolicySettings;
             m_newTileItem = AddItem("newtile", StringTable.createNewTile, policy.AllowCreateCustomTiles, delegate { DisplayAddNewTileWizard(); });
-            StoreButton = AddItem("store", StringTable.accessShop, policy.AllowAppStore, delegate { OpenShop(); });
+            StoreButton = AddItem("store", StringTable.accessShop, false, delegate { OpenShop(); });
             m_workspacesItem = AddItem("workspaces", StringTable.manageWorkspaces, true, delegate { ZoomWorkspaces(null); });
             m_themesItem = AddItem("themes", StringTable.themes, policy.AllowChangeThemes, delegate { DisplayThemeChooser(); });
             m_patternsItem = AddItem("patterns", StringTable.alignTiles, policy.AllowMovingTiles, delegate { DisplayPatterns(); });
@@ -206,13 +206,16 @@ namespace Evritra.SimpleTap
 
         /// <summary>
         /// Asks the add-on store which installed add-ons have updates, when a check is due or
-        /// forced, and puts the count on the shop button and the shop tile.
+        /// forced, and puts the count on the shop button and the shop tile. The shop button shows
+        /// only while the shop tile (an outside add-on) is loaded.
         /// </summary>
         public void CheckForAddonUpdates(bool bForceCheck)
         {
             try
             {
                 ITilesRepository tiles = new TilesRepository();
+                bool bShop = SimpleTapPolicy.SimpleTapPolicySettings.AllowAppStore && tiles.GetTile(ShopTileId) != null;
+                StoreButton.Visibility = bShop ? Visibility.Visible : Visibility.Collapsed;
                 UpdateChecker checker = new UpdateChecker(new AddonsStore(), tiles, new UpdateSettingsRepository(), bForceCheck);
                 UpdateNotifier notifier = new UpdateNotifier(checker, tiles);
                 if (notifier.CheckIfNeccessary())

@@ -153,7 +153,7 @@ namespace Evritra.SimpleTap.AddonInfo
             if (null != (value = text(tile, "CriticalToggle"))) tileInfo.CriticalToggle = Boolean.Parse(value);
             if (null != (value = text(tile, "IsUserCreatedTile"))) tileInfo.IsUserCreatedTile = Boolean.Parse(value);
             if (null != (value = text(tile, "DateAdded"))) tileInfo.DateAdded = XmlConvert.ToDateTime(value, XmlDateTimeSerializationMode.RoundtripKind);
-            if (null != (value = text(tile, "TileVersion"))) tileInfo.TileVersion = new Version(value);
+            tileInfo.TileVersion = new Version(text(tile, "TileVersion") ?? FileFuncs.strNewTileVersion);
 
             XmlElement browser = tile["ContainedBrowser"];
             if (null != browser)

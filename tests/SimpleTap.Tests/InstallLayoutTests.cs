@@ -56,6 +56,10 @@ namespace SimpleTap.Tests
             // The host loads an add-on's DLL from beside its tile XML (TilePlugin.InitializeTile).
             Assert.All(tiles.Where(t => t.Type == TileType.Plugin),
                        t => Assert.True(TileLoader.getValidFilePath(t.XmlFileName, t.Assembly, out string dll), dll));
+
+            // The tutorial videos LaunchDlgWpf opens from the program's folder.
+            Assert.All(new[] { "Open_SingleTap", "Open_DoubleTap2", "Open_DoubleTap_TrackPadF03", "VolumeFlingRealign" },
+                       name => Assert.True(File.Exists(Path.Combine(InstallFolder, name + ".wmv")), name));
         }
 
         private static int RunInstaller(string folder)

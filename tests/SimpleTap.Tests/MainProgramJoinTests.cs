@@ -67,6 +67,8 @@ namespace SimpleTap.Tests
             // Startup's shared styles and the watermark window's view.
             Assert.True(entries.ContainsKey("src/resources/sharedstyles.baml"));
             Assert.True(entries.ContainsKey("touchwatermark/touchwatermarkwindow.baml"));
+            // The watermark's art (TouchWatermark.xaml's imgWatermarkText).
+            Assert.True(entries.ContainsKey("src/resources/watermark.png"));
         }
 
         /// <summary>

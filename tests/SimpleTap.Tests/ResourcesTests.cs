@@ -92,6 +92,7 @@ namespace SimpleTap.Tests
         public void StringsAndTheLogonTaskLoadFromTheAssembly()
         {
             Assert.Equal("Page 2 of 3", string.Format(StringTable.pageXofY, 2, 3));
+            Assert.False(string.IsNullOrEmpty(StringTable.trashHelpText));
 
             XDocument task = XDocument.Parse(Resources.RunAtStartupTask);
             XNamespace ns = "http://schemas.microsoft.com/windows/2004/02/mit/task";

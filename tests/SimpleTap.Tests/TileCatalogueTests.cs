@@ -54,6 +54,8 @@ namespace SimpleTap.Tests
             Assert.Equal(SpecialLauncherTile.RedirectedToDefaultBrowser, tiles[1].SpecialLauncherType);
             Assert.Equal(-1, tiles[1].Order);
             Assert.All(tiles, t => Assert.Equal(file, t.XmlFileName));
+            // Without TileVersion a tile has the new tiles' version, so the update query lists it.
+            Assert.All(tiles, t => Assert.Equal(new Version(1, 0), t.TileVersion));
         }
 
         [Theory]
