@@ -110,7 +110,8 @@ namespace Evritra.TELREVEX.CustomerFeedback.Manager
 
         /// <summary>
         /// Queues one event for the named consumer as an XML request whose elements are the
-        /// event's keys.
+        /// event's keys. The request is written whole before it takes its queue name; a refused
+        /// one leaves nothing in the queue.
         /// </summary>
         public static void LogEvent(string consumerAssembly, Dictionary<string, string> data)
         {
@@ -120,15 +121,24 @@ namespace Evritra.TELREVEX.CustomerFeedback.Manager
                 {
                     Directory.CreateDirectory(QueueFolder);
                     string file = Path.Combine(QueueFolder, DateTime.UtcNow.Ticks.ToString("D19") + "-" + Guid.NewGuid().ToString("N") + ".xml");
-                    using (XmlWriter writer = XmlWriter.Create(file))
+                    string partFile = Path.ChangeExtension(file, ".part");
+                    try
                     {
-                        writer.WriteStartElement("request");
-                        writer.WriteAttributeString("consumer", consumerAssembly);
-                        foreach (KeyValuePair<string, string> pair in data)
+                        using (XmlWriter writer = XmlWriter.Create(partFile))
                         {
-                            writer.WriteElementString(pair.Key, pair.Value);
+                            writer.WriteStartElement("request");
+                            writer.WriteAttributeString("consumer", consumerAssembly);
+                            foreach (KeyValuePair<string, string> pair in data)
+                            {
+                                writer.WriteElementString(pair.Key, pair.Value);
+                            }
+                            writer.WriteEndElement();
                         }
-                        writer.WriteEndElement();
+                        System.IO.File.Move(partFile, file);
+                    }
+                    finally
+                    {
+                        System.IO.File.Delete(partFile);
                     }
                 }
             }
@@ -140,7 +150,8 @@ namespace Evritra.TELREVEX.CustomerFeedback.Manager
 
         /// <summary>
         /// Posts the queued events, oldest first, and removes each one the server accepts; the
-        /// first failure stops the upload and leaves the rest for the next run.
+        /// first failure stops the upload and leaves the rest for the next run. A file that is no
+        /// readable request is set aside (renamed *.bad) and the rest are posted.
         /// </summary>
         public static void UploadEvents()
         {
@@ -158,7 +169,16 @@ namespace Evritra.TELREVEX.CustomerFeedback.Manager
                     try
                     {
                         XmlDocument request = new XmlDocument();
-                        request.Load(file);
+                        try
+                        {
+                            request.Load(file);
+                        }
+                        catch (XmlException ex)
+                        {
+                            Log.writeException("Unreadable event set aside: " + file, Log.methodName(), ex);
+                            System.IO.File.Move(file, Path.ChangeExtension(file, ".bad"));
+                            continue;
+                        }
                         XmlNode eventUrl = request.DocumentElement.SelectSingleNode("serverUrl");
                         string url = serverUrl ?? (eventUrl != null ? eventUrl.InnerText : SimpleTapFuncs.PRODUCTION_SERVER_URL);
                         using (WebClient client = new WebClient())

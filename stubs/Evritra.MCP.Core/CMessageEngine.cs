@@ -6,7 +6,7 @@
 //       <policy user="name" lastShown="2024-05-02T09:00:00" doNotShowAgain="false" />
 //     </message>
 //   </messages>
-// No file gives no messages.
+// No file gives no messages; an entry that can't be read is logged and left out.
 using System;
 using System.Collections;
 using System.IO;
@@ -14,6 +14,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Evritra.MCP.Core.Message;
 using Evritra.MCP.Core.MessageControl;
+using Evritra.TELREVEX.Core.Logging;
 
 namespace Engine.ModuleInterface
 {
@@ -37,12 +38,25 @@ namespace Evritra.MCP.Core.Engine
         /// <summary>The messages of the given types, newest display date first.</summary>
         public ArrayList GetMessages(MessageTypes types, global::Engine.ModuleInterface.SearchOptions options)
         {
-            var messages = Load().Root.Elements("message").Select(e => new CMessage(e)).Where(m => (m.Type & types) != 0);
+            var messages = Load().Root.Elements("message").Select(Read).Where(m => m != null && (m.Type & types) != 0);
             if (options == global::Engine.ModuleInterface.SearchOptions.SortByDisplayDateDesc)
             {
                 messages = messages.OrderByDescending(m => m.DisplayDate);
             }
             return new ArrayList(messages.ToList());
+        }
+
+        private static CMessage Read(XElement entry)
+        {
+            try
+            {
+                return new CMessage(entry);
+            }
+            catch (Exception ex)
+            {
+                CLog.writeException("Message skipped: " + entry.Attribute("id"), TilesLogInfo.methodName(), ex);
+                return null;
+            }
         }
 
         /// <summary>Writes the policies and flags of the given messages back to their entries in the file.</summary>

@@ -2,6 +2,8 @@
 // library, playlist collection and settings over the library this machine's media folders give.
 using System;
 using System.IO;
+using System.Linq;
+using Microsoft.WindowsAPICodePack.Shell;
 
 namespace WMPLib
 {
@@ -13,8 +15,8 @@ namespace WMPLib
         private readonly MediaLibrary m_library;
 
         /// <summary>
-        /// Every player of the process shares one library, read from the user's videos and music
-        /// folders on first use.
+        /// Every player of the process shares one library, read on first use from the folders of
+        /// the Videos library (those added to it too) and the user's music folder.
         /// </summary>
         public WindowsMediaPlayer()
         {
@@ -22,7 +24,8 @@ namespace WMPLib
             {
                 if (library == null)
                 {
-                    library = new MediaLibrary(new[] { Environment.GetFolderPath(Environment.SpecialFolder.MyVideos), Environment.GetFolderPath(Environment.SpecialFolder.MyMusic) });
+                    library = new MediaLibrary(ShellLibrary.Load(KnownFolders.VideosLibrary, true).Select(folder => folder.Path)
+                        .Concat(new[] { Environment.GetFolderPath(Environment.SpecialFolder.MyMusic) }));
                 }
                 m_library = library;
             }

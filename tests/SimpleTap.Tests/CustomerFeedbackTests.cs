@@ -31,10 +31,11 @@ namespace SimpleTap.Tests
             context.Response.StatusCode = status;
         });
 
+        private static readonly string QueueFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "CustomerFeedback", "Queue");
+
         private static string[] Queue()
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Evritra", "CustomerFeedback", "Queue");
-            return Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+            return Directory.Exists(QueueFolder) ? Directory.GetFiles(QueueFolder) : new string[0];
         }
 
         [Fact]
@@ -56,6 +57,25 @@ namespace SimpleTap.Tests
             var request = new XmlDocument();
             request.LoadXml(sent);
             Assert.Equal("event1", request.SelectSingleNode("/request/events").InnerText);
+        }
+
+        [Fact]
+        public void ARefusedEventLeavesNothingQueuedAndAnUnreadableOneIsSetAside()
+        {
+            Registry.SetValue(FeedbackKey, "ServerUrl", serverUrl + "b/ss/suite/6");
+            CustomerFeedbackManager.LogEvent("Consumer", new Dictionary<string, string> { { "pageName", "bad\u0001value" } });
+            Assert.Empty(Queue());
+
+            string cutOff = Path.Combine(QueueFolder, "0000000000000000000-cut.xml");
+            File.WriteAllText(cutOff, "<request><pageName>");
+            string marker = Guid.NewGuid().ToString();
+            CustomerFeedbackManager.LogEvent("Consumer", new Dictionary<string, string> { { "pageName", marker } });
+            status = 200;
+            CustomerFeedbackManager.UploadEvents();
+
+            lock (received) { Assert.Contains(received, b => b.Contains(marker)); }
+            Assert.Equal(new[] { Path.ChangeExtension(cutOff, ".bad") }, Queue());
+            File.Delete(Path.ChangeExtension(cutOff, ".bad"));
         }
 
         [Fact]

@@ -21,6 +21,7 @@ namespace SimpleTap.Tests
                 + "<message id=\"old\" type=\"Information\" displayDate=\"2024-01-01T00:00:00\"><title>Old</title></message>"
                 + "<message id=\"bird\" type=\"Mockingbird\" displayDate=\"2024-03-01T00:00:00\" />"
                 + "<message id=\"update\" type=\"Update\" displayDate=\"2024-04-01T00:00:00\" />"
+                + "<message id=\"unreadable\" type=\"Alert\" displayDate=\"2024-05-01T00:00:00\" />"
                 + "<message id=\"new\" type=\"Information\" displayDate=\"2024-02-01T00:00:00\" /></messages>");
             MessagecenterplusMessage.m_engine = new CMessageEngine();
             var store = new MessagecenterplusMessage();
@@ -39,7 +40,7 @@ namespace SimpleTap.Tests
             CMessagePolicy saved = ((CMessage)store.GetMessages()[1]).GetPolicy(CMessage.McpUser);
             Assert.Equal(new DateTime(2024, 5, 1, 12, 0, 0), saved.LastShown);
             Assert.True(saved.DoNotShowAgain);
-            Assert.Equal(4, XDocument.Load(CMessageEngine.MessageFile).Root.Elements("message").Count());
+            Assert.Equal(5, XDocument.Load(CMessageEngine.MessageFile).Root.Elements("message").Count());
         }
 
         [Fact]

@@ -1006,6 +1006,8 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
         {
             try
             {
+                // The Upload button comes back when the upload ends, whatever came back.
+                UploadEnabled = true;
                 SetProgressBarVisibility(false);
                 // Image is cleared on every completion, including validation and size failures.
                 Image = string.Empty;
@@ -1114,14 +1116,13 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
 
                     // The full image is downloaded through WebClient only so that its byte length
                     // can be checked. The path in Image may be a local file path or a URL. A
-                    // download failure throws and is caught below, and UploadEnabled then stays
-                    // false.
+                    // download failure throws and is caught below.
                     byte[] imageData = webClient.DownloadData(Image);
 
                     if (IsValidSize(imageData))
                     {
                         // Tags.ToString() throws if Tags is null. The exception is caught and
-                        // logged below, and UploadEnabled stays false.
+                        // logged below.
                         var stringTags = ((UploadCommandParameters)Parameter).Tags.ToString();
 
                         objUploader.UploadPhoto(((UploadCommandParameters)Parameter).Image, ((UploadCommandParameters)Parameter).Title, ((UploadCommandParameters)Parameter).Description, stringTags, this.IsPublic, this.IsFriend, this.IsFamily);
