@@ -2082,11 +2082,15 @@ namespace Evritra.SimpleTap
                 // is never null.
                 TileLoader tileLoader = new TileLoader(tileInfoArray);
                 // The tiles of /INSTALLADDON= are left to Workspace.InstallTile once these are up.
-                foreach (TileInfo tileInfo in tileInfoArray.ToArray())
+                if (File.Exists(Startup.TileToInstall))
                 {
-                    if (File.Exists(Startup.TileToInstall) && string.Equals(Path.GetFullPath(tileInfo.XmlFileName), Path.GetFullPath(Startup.TileToInstall), StringComparison.OrdinalIgnoreCase))
+                    string installFile = Path.GetFullPath(Startup.TileToInstall);
+                    foreach (TileInfo tileInfo in tileInfoArray.ToArray())
                     {
-                        tileInfoArray.Remove(tileInfo);
+                        if (string.Equals(Path.GetFullPath(tileInfo.XmlFileName), installFile, StringComparison.OrdinalIgnoreCase))
+                        {
+                            tileInfoArray.Remove(tileInfo);
+                        }
                     }
                 }
             }
