@@ -118,7 +118,7 @@ namespace Evritra.SimpleTapAddOns.LSCNS
         /// </summary>        
         /// <param name="host">instance of IAddOnHost</param>        
         /// <param name="stringTable">instance of StringDictionary</param>
-        /// <returns>true</returns>
+        /// <returns>true on success, otherwise false</returns>
         public bool Initialize(IAddOnHost host, StringDictionary stringTable)
         {
             try
@@ -138,11 +138,12 @@ namespace Evritra.SimpleTapAddOns.LSCNS
             }
             catch (Exception ex)
             {
-                // Any failure is logged and Initialize still returns true, so the host always sees
-                // success even when the view model is missing.
+                // Any failure is logged and Initialize returns false, so the host does not treat
+                // the plugin as ready when the view model is missing.
                 CLog.writeException(ex.Message, ex.TargetSite.ToString(), ex);
+                return false;
             }
-            // Always true, whatever happened above.
+            // True when everything above completed.
             return true;
         }
 
