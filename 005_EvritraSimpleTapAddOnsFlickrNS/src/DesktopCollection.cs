@@ -162,7 +162,17 @@ namespace Evritra.SimpleTapAddOns.FlickrNS
                                     if (sh is ShellContainer)
                                     {
                                         DirectoryInfo dir = new DirectoryInfo(sh.ParsingName);
-                                        DirectoryInfo[] directories = dir.GetDirectories("*.*");
+                                        DirectoryInfo[] directories;
+                                        try
+                                        {
+                                            directories = dir.GetDirectories("*.*");
+                                        }
+                                        catch (IOException ex)
+                                        {
+                                            // A container that cannot be listed as a folder gets no node.
+                                            CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                                            continue;
+                                        }
                                         if (directories.Length > 0)
                                         {
                                             subdir.Items.Add(":::");
