@@ -157,6 +157,9 @@ namespace SimpleTap.Tests
             var explorer = new MyPictureExplorer(folder);
             Assert.Equal(new[] { "B", "a", "c" }, explorer.Files.Select(f => f.FileName).OrderBy(n => n, StringComparer.Ordinal));
             Assert.Equal(Path.Combine(folder, "a.jpg"), explorer.Files.Single(f => f.FileName == "a").FilePath);
+
+            var unlisted = new MyPictureExplorer(Path.Combine(folder, "missing"));
+            Assert.Equal(3, unlisted.GetListOfFiles(folder).Count);
         }
     }
 }

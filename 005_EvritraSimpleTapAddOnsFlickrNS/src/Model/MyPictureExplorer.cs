@@ -65,9 +65,8 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Model
                 shellLibraries = ShellLibrary.Load(KnownFolders.PicturesLibrary, true);
                 string picturesPath = shellLibraries[0].Path;
                 // GetListOfFiles clears and refills the same collection it returns, so Files stays
-                // the instance created above unless the listing fails, in which case Files becomes
-                // null.
-                lstFiles = GetListOfFiles(picturesPath);
+                // the instance created above even if the listing fails.
+                GetListOfFiles(picturesPath);
             }
             catch (ArgumentException ex)
             {
@@ -87,7 +86,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.Model
                 lstFiles = new ObservableCollection<FileDetail>();
                 // Same order as the default constructor: the collection must exist before
                 // GetListOfFiles, which clears it first.
-                lstFiles = GetListOfFiles(Location);
+                GetListOfFiles(Location);
             }
             catch (Exception ex)
             {
