@@ -29,7 +29,14 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.View
             {
                 string imageName = openFileDialog.FileName;
                 Image.Text = imageName;
-                Uploaded_Image.Source = new BitmapImage(new Uri(Image.Text, UriKind.RelativeOrAbsolute));
+                try
+                {
+                    Uploaded_Image.Source = new BitmapImage(new Uri(Image.Text, UriKind.RelativeOrAbsolute));
+                }
+                catch (Exception ex)
+                {
+                    ImageError.Text = ex.Message;
+                }
             }
         }
     }
