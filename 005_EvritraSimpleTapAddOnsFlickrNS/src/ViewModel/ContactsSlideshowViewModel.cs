@@ -609,9 +609,9 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                  if (contactsCollection != null)
                  {
                      // Once ContactsCollection has been read, this field refers to the contacts
-                     // view model's PhotostreamCollection1. Clearing it therefore empties that
-                     // shared collection as well.
-                     contactsCollection.Clear();
+                     // view model's PhotostreamCollection1. Only the reference is dropped, so that
+                     // shared collection keeps its photos.
+                     contactsCollection = null;
                  }
                  // Drops the aggregate reference, so InitialiseRightSideView cannot be used after
                  // Dispose.
