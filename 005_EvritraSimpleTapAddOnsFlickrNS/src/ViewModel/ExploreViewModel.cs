@@ -22,6 +22,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
     {
         private AggregateTileBaseViewModel m_AggregateTileViewModel;
         private BackgroundWorker worker;
+        private bool reloadPending;
         private readonly Dispatcher _dispatcher;
         /// <summary>
         /// Used here only to look up localized strings; Flickr_Explore makes its web calls through
@@ -700,10 +701,14 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 ViewNoPictures = Visibility.Hidden;
                 OnPropertyChanged("ViewNoPictures");
                 // Drops the previous day's photos before loading. DoWork then creates the
-                // collection again.
-                if (ExploreCollection != null)
+                // collection again. While a load is running, the new date is loaded when it ends.
+                if (ExploreCollection != null && this.worker == null)
                 {
                     ExploreCollection = null;
+                }
+                if (this.worker != null)
+                {
+                    reloadPending = true;
                 }
                 InitialiseRightSideView();
             }
@@ -1025,6 +1030,11 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 PaginationProgress = false;
                 this.worker = null;
                 OnPropertyChanged("ViewPagination");
+                if (reloadPending)
+                {
+                    reloadPending = false;
+                    InitialiseRightSideView();
+                }
 
             }
             catch (Exception ex)
