@@ -34,6 +34,11 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
          /// Static, so it is shared by all instances in the same way as the provider list.
          /// </summary>
          static ObservableCollection<FileDetail> m_FilesList = new ObservableCollection<FileDetail>();
+        /// <summary>
+        /// Number of live instances sharing the static lists.
+        /// </summary>
+        static int s_InstanceCount = 0;
+        private bool m_Disposed = false;
        // FlickrAPI is a class having all the methods for API
         FlickrAPI objAPI = new FlickrAPI();
      
@@ -50,6 +55,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
             {
                 // With no outer view model given, this instance acts as its own aggregate. Later
                 // property changes raised on this instance then reach bindings on the same object.
+                System.Threading.Interlocked.Increment(ref s_InstanceCount);
                 m_AggregateTileViewModel = this;
 
                 // The tile is enabled only when a sign-in token is already held. Otherwise
@@ -76,6 +82,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 // If null is passed, m_AggregateTileViewModel stays null. The Make* and
                 // SetRectangleWidth methods then throw on first use, and their catch blocks only
                 // log it.
+                System.Threading.Interlocked.Increment(ref s_InstanceCount);
                 if (aggregateViewModel != null)
                 {
                     m_AggregateTileViewModel = aggregateViewModel;
@@ -148,8 +155,8 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
 
                 // The list is filled only while it is empty. Because it is static, a second
                 // instance finds it filled and keeps the first instance's view models, even though
-                // new ones were just assigned to its own properties. After Dispose has set it to
-                // null, this whole block is skipped.
+                // new ones were just assigned to its own properties. After the last instance is
+                // disposed, the list is empty again and is refilled here.
                 if (this.ProvidersList != null && this.ProvidersList.Count == 0)
                 {
                     //Creating an CustomCollection instance and add each view model objects to collection
@@ -555,8 +562,22 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
             {
                 //clear the objects
                 this.m_AggregateTileViewModel = null;
-                this.FilesList = null;
-                this.ProvidersList = null;
+                if (!m_Disposed)
+                {
+                    m_Disposed = true;
+                    // The shared lists are emptied only when the last instance goes away.
+                    if (System.Threading.Interlocked.Decrement(ref s_InstanceCount) == 0)
+                    {
+                        if (m_FilesList != null)
+                        {
+                            m_FilesList.Clear();
+                        }
+                        if (m_ProvidersList != null)
+                        {
+                            m_ProvidersList.Clear();
+                        }
+                    }
+                }
             }
             catch (ArgumentNullException ex)
             {
