@@ -683,18 +683,24 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
         #region IDisposable Members
 
         /// <summary>
-        /// Empties the cached list and drops the parent reference. The timer is not stopped here.
+        /// Drops the cached list, the parent reference and the timer.
         /// </summary>
         public void Dispose()
         {
             try
             {
+                if (TimerClock != null)
+                {
+                    TimerClock.Stop();
+                    TimerClock.Tick -= TimerClock_Tick;
+                    TimerClock = null;
+                }
                 if (fileCollection != null)
                 {
                     // fileCollection may be the very FilesList instance from MyPicturesViewModel,
-                    // since the FileCollection getter assigns it directly, so clearing it can also
-                    // empty the picture panel's list.
-                    fileCollection.Clear();
+                    // since the FileCollection getter assigns it directly, so only the reference
+                    // is replaced and the picture panel's list is left intact.
+                    fileCollection = new ObservableCollection<FileDetail>();
                 }
                 m_AggregateTileBaseViewModel = null;
             }
