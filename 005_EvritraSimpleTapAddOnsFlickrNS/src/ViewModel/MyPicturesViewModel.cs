@@ -480,8 +480,10 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                     shellLibraries = ShellLibrary.Load(Microsoft.WindowsAPICodePack.Shell.KnownFolders.PicturesLibrary, true);
                     GetListOfFiles(shellLibraries[0].Path);
                 }
-                // Reads the count when listing ends, which includes only the adds the dispatcher
-                // has already run.
+                // Reads the count on the dispatcher, queued after the adds at the same priority,
+                // so it includes every listed picture.
+                _dispatcher.Invoke(DispatcherPriority.Input, (workerdelegate)delegate()
+                {
                 totalItems = this.FilesList.Count;
                 if (this.FilesList.Count == 0)
                 {
@@ -495,6 +497,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         m_AggregateViewModel.PanelList[0] = this;
                     }
                 } 
+                });
             }
             catch (ArgumentNullException argumentNullExceptionObject)
             {
