@@ -603,6 +603,12 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 // model's photos.
                 if (photoStreamCollection != null) photoStreamCollection.Clear();
                 m_AggregateTileBaseViewModel = null;
+                if (TimerClock != null)
+                {
+                    TimerClock.Stop();
+                    TimerClock.Tick -= new EventHandler(TimerClock_Tick);
+                    TimerClock = null;
+                }
             }
             catch (ArgumentNullException ex)
             {
