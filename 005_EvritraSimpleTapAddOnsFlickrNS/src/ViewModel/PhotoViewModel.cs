@@ -838,7 +838,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
             {
                 SetProgressBarVisibility(true);
                 PaginationProgress = true;
-                obsCollectionPhotostream = new ObservableCollection<Photo>();
+                PhotostreamCollection = new ObservableCollection<Photo>();
                 // Start is one-based, so zero-based page index 2 requests page 3.
                 Flickr_GetPhotoStream(FlickrVariables.Nsid,Start);
                 if (!FlickrVariables.NetStatus)
@@ -879,7 +879,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                     // Photos are added through the dispatcher, so this count can still be 0 while
                     // adds are queued. The visibility set here reflects only the adds that have
                     // already run.
-                    if(obsCollectionPhotostream != null)
+                    if(obsCollectionPhotostream != null && obsCollectionPhotostream.Count > 0)
                     {
                         if (obsCollectionPhotostream.Count > 0)
                         {
@@ -887,7 +887,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                             ViewYourPhotos = Visibility.Visible;
                         }
                     }
-                    else if (FlickrVariables.NetStatus || obsCollectionPhotostream.Count == 0)
+                    else if (totalItems == 0)
                     {
                         ViewSlideshowBtn = Visibility.Hidden;
                         ViewPagination = Visibility.Hidden;
