@@ -72,6 +72,8 @@ namespace Evritra.SimpleTapAddOns
         /// MediaData when they get anything else.
         /// </summary>
         private Hashtable mediaDataObjects;
+        private readonly object mediaLock = new object();
+        private readonly object queryLock = new object();
         /// <summary>
         /// Shared argument objects reused for every busy and done notification.
         /// </summary>
@@ -371,7 +373,10 @@ namespace Evritra.SimpleTapAddOns
                         if (this.workerGUI != null)
                         {
                             if (this.PhotoWorker != null)
+                            {
+                                this.PhotoWorker.CancelAsync();
                                 this.PhotoWorker = null;
+                            }
 
                             // RunWorkerAsync cannot be called on a busy worker. A running load is
                             // cancelled instead, and workerGUI_Completed restarts it with the
@@ -422,6 +427,7 @@ namespace Evritra.SimpleTapAddOns
             /// <param name="inWorkerThread">True when called from the background worker</param>
             public void AddMedia(object sender, MediaAddedEventArgs eventArgs, bool inWorkerThread)
             {
+                lock (this.mediaLock)
                 try
                 {
                     // Any cached entry for the path is dropped first, so each call asks the
@@ -628,7 +634,8 @@ namespace Evritra.SimpleTapAddOns
 
                     // Registering the object under its path lets workerGUI_DoWork reuse it instead
                     // of building another.
-                    this.mediaDataObjects[file] = vid;
+                    lock (this.mediaLock)
+                        this.mediaDataObjects[file] = vid;
                 }
                 catch (Exception exception)
                 {
@@ -701,7 +708,8 @@ namespace Evritra.SimpleTapAddOns
                     }
                 }
 
-                QueryMediaPlayerForAudioFiles();
+                lock (this.queryLock)
+                    QueryMediaPlayerForAudioFiles();
                 try
                 {
                     foreach (ShellFileSystemFolder shellFolders in this.shellLibraries)
@@ -783,6 +791,8 @@ namespace Evritra.SimpleTapAddOns
                 if (fsea.ChangeType == WatcherChangeTypes.Deleted)
                     return;
 
+                lock (this.mediaLock)
+                {
                 watcherFiles[fsea.FullPath] = DateTime.Now;
                 if (watcherFiles.Count > 0)
                 {
@@ -808,6 +818,7 @@ namespace Evritra.SimpleTapAddOns
                             watcherFiles.Remove(s1);
                     }
                     arryfiles = null;
+                }
                 }
             }
 
@@ -851,6 +862,8 @@ namespace Evritra.SimpleTapAddOns
                 {
                     PlaylistData PlaylistOnXLVideoApp;
                     PlaylistOnXLVideoApp = (PlaylistData)e.Argument;
+                    lock (this.queryLock)
+                    {
                     if (PlaylistOnXLVideoApp != null)
                     {
                         QueryMediaPlayerForAudioFiles(PlaylistOnXLVideoApp.Data);
@@ -880,6 +893,7 @@ namespace Evritra.SimpleTapAddOns
                             else
                                 this.workerGUI.ReportProgress(0, data);
                         }
+                    }
                     }
 
                     // Code 100 marks a full, uncancelled load; workerGUI_ProgressChanged acts only
@@ -961,6 +975,8 @@ namespace Evritra.SimpleTapAddOns
                 // Runs on the UI thread and writes the updated item back at the index it had in
                 // the worker's copy; setting an ObservableCollection item raises a Replace change,
                 // so the view picks up the new ImageFile.
+                if (((BackgroundWorker)sender).CancellationPending)
+                    return;
                 CoverListView.MyDataCollection[e.ProgressPercentage] = (MediaData)e.UserState;
             }
 
@@ -975,6 +991,7 @@ namespace Evritra.SimpleTapAddOns
                 // while this loop enumerates. Each index reported back is the item's position in
                 // the copy, so MyDataCollection must keep the same order and length until the
                 // worker ends, or ProgressChanged writes to the wrong entry or past the end.
+                BackgroundWorker photoWorker = (BackgroundWorker)sender;
                 ObservableCollection<MediaData> data = new ObservableCollection<MediaData>((ObservableCollection<MediaData>)e.Argument);
                 foreach (MediaData mp in data)
                 {
@@ -991,7 +1008,7 @@ namespace Evritra.SimpleTapAddOns
 
                     // Cancellation is checked only after an item's thumbnail is done, so a cancel
                     // waits for up to one frame capture before the loop stops.
-                    if (PhotoWorker.CancellationPending == true)
+                    if (photoWorker.CancellationPending == true)
                     {
                         e.Cancel = true;
                         System.Threading.Thread.Sleep(1000);
@@ -1000,7 +1017,7 @@ namespace Evritra.SimpleTapAddOns
                     }
                
                     else
-                        PhotoWorker.ReportProgress(position, mp);
+                        photoWorker.ReportProgress(position, mp);
                  
                 }
             }
@@ -1060,6 +1077,7 @@ namespace Evritra.SimpleTapAddOns
                     catch (Exception exception)
                     {
                         CLog.writeException(exception.Message, "Query Media Player For Audio Files", exception, 0, null, null);
+                        this.GettingAudioFiles = false;
                     }
                 
             }
