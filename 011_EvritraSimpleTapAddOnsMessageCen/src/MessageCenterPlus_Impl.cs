@@ -516,6 +516,7 @@ namespace Evritra.SimpleTapAddOns.MessageCenterPlusNS
             // even when the count is unchanged.
             tbnoOfMessages.Text = "";
             tbnoOfMessages.Text = NoofMessages.ToString(CultureInfo.CurrentCulture);
+            txttooltip.Text = UnreadMessages.ToString(CultureInfo.CurrentCulture) + " " + MessageCenterPlus_Impl.RetrieveCultureInfo(StrHoverNewMessages) + Environment.NewLine + NoofMessages.ToString(CultureInfo.CurrentCulture) + " " + MessageCenterPlus_Impl.RetrieveCultureInfo(StrHoverTotalMessages);
         }
 
         /// <summary>
