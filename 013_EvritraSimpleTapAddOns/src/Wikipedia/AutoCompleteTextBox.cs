@@ -177,6 +177,7 @@ namespace Evritra.SimpleTapAddOns.Wikipedia {
             if (e.Key == Key.Tab && lstBox.SelectedItem != null)
             {
                 pop.IsOpen = false;
+                currentRequest = null;
                 // With DisplayMemberPath set, that property is read by reflection on the item's
                 // runtime type. With it empty, the item's ToString is used. Items set by this
                 // control are strings, so ToString gives the title.
@@ -216,6 +217,8 @@ namespace Evritra.SimpleTapAddOns.Wikipedia {
         public bool itemsSelected;
         
         private KeyConverter conv = new System.Windows.Input.KeyConverter();
+
+        private System.Net.WebClient currentRequest;
         
 
 
@@ -282,6 +285,7 @@ namespace Evritra.SimpleTapAddOns.Wikipedia {
         public void SetTextAndHide()
         {
             pop.IsOpen = false;
+            currentRequest = null;
             if (lstBox.SelectedItem != null)
             {
                 TargetControl.Text = String.IsNullOrEmpty(DisplayMemberPath) ? lstBox.SelectedItem.ToString() : lstBox.SelectedItem.GetType().GetProperty(DisplayMemberPath).GetValue(lstBox.SelectedItem, null).ToString();
@@ -331,11 +335,15 @@ namespace Evritra.SimpleTapAddOns.Wikipedia {
             if(TargetControl.Text.Length < MinTypedCharacters)
             {
                 pop.IsOpen = false;
+                currentRequest = null;
                 lstBox.ItemsSource = null;
                 return;
             }
 
+            if (currentRequest != null)
+                currentRequest.CancelAsync();
             System.Net.WebClient wc = new System.Net.WebClient();
+            currentRequest = wc;
             // The base address comes from two string-table entries joined in order, followed by
             // the lowercased text as typed.
             System.Uri uri = new System.Uri(Wikipedia_Impl.RetrieveCultureInfo(Constants.searchUrlPart1) + Wikipedia_Impl.RetrieveCultureInfo(Constants.searchUrlPart2) + TargetControl.Text.ToLower());
@@ -343,8 +351,8 @@ namespace Evritra.SimpleTapAddOns.Wikipedia {
             wc.Encoding = System.Text.Encoding.UTF8;
             wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             wc.Headers.Add("User-agent", "SimpleTap");
-            // Each call starts its own request, and every completion replaces the list, so
-            // suggestions appear in completion order.
+            // Each call starts its own request, and only the latest request's completion
+            // replaces the list.
             wc.DownloadStringAsync(uri);
             wc.DownloadStringCompleted += new System.Net.DownloadStringCompletedEventHandler(wc_DownloadStringCompleted);
         }
@@ -355,6 +363,8 @@ namespace Evritra.SimpleTapAddOns.Wikipedia {
         /// </summary>
         private void wc_DownloadStringCompleted(object sender, System.Net.DownloadStringCompletedEventArgs e)
         {
+            if (sender != currentRequest)
+                return;
             List<string> suggestionCollection = new List<string>();
             // An error or cancellation is treated as an empty reply, which closes the popup below.
             string jsonString = (e.Error == null && !e.Cancelled) ? e.Result.ToString() : String.Empty;
