@@ -264,7 +264,7 @@ namespace Evritra.SimpleTapAddOns.Wikipedia
                             // visible within this namespace.
                             string url = HttpUtility.UrlDecode(anchor.href);
 
-                            anchor.target = "self";
+                            anchor.target = "_self";
                             
                             if (url != null)
                             {
@@ -280,10 +280,10 @@ namespace Evritra.SimpleTapAddOns.Wikipedia
                                     newWebBrowser.Navigate(anchor.href);   
                                 }
                                 
-                                // Returning true after Navigate signals the click was handled
-                                // here, keeping the article in this window instead of opening a
-                                // new one; false leaves the click to the default behaviour.
-                                return true;
+                                // Returning false after Navigate cancels the default link
+                                // action, keeping the article in this window instead of opening a
+                                // new one.
+                                return false;
                             }
                           }
                         
