@@ -44,6 +44,9 @@ namespace Evritra.SimpleTapAddOns.Wikipedia
             try
             {
                 request = WebRequest.Create(url);
+                request.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                if (request is HttpWebRequest)
+                    ((HttpWebRequest)request).UserAgent = "SimpleTap";
                 m_Url = url;
             }
             catch (Exception e)
@@ -117,17 +120,15 @@ namespace Evritra.SimpleTapAddOns.Wikipedia
          */
         public string GetResponse()
         {
-            // Downloads m_Url synchronously with a GET, blocking the calling thread until the
-            // reply or an error arrives.
+            // Reads the reply to the request built by the constructor, with its configured method,
+            // blocking the calling thread until the reply or an error arrives.
             try
             {
-                WebClient wc = new WebClient();
-                System.Uri uri = new System.Uri(m_Url);
-                wc.Credentials = System.Net.CredentialCache.DefaultCredentials;
-                wc.Encoding = Encoding.UTF8;
-                wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                wc.Headers.Add("User-agent", "SimpleTap");
-                responseFromServer = wc.DownloadString(uri);
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                {
+                    responseFromServer = reader.ReadToEnd();
+                }
             }
             catch (Exception e)
             {
