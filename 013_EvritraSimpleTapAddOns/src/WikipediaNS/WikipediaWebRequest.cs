@@ -29,6 +29,9 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
             try
             {
                 this.request = WebRequest.Create(url);
+                this.request.Credentials = CredentialCache.DefaultCredentials;
+                if (this.request is HttpWebRequest)
+                    ((HttpWebRequest)this.request).UserAgent = "SimpleTap";
                 m_Url = url;
             }
             catch (Exception ex)
@@ -56,8 +59,8 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
                 byteArray = Encoding.UTF8.GetBytes(postData);
                 this.request.ContentType = "application/x-www-form-urlencoded";
                 this.request.ContentLength = byteArray.Length;
-                // The body is sent right here in the constructor; GetResponse does not use this
-                // request and makes a fresh GET to m_Url.
+                // The body is sent right here in the constructor; GetResponse then reads the reply
+                // to this request.
                 dataStream = this.request.GetRequestStream();
                 dataStream.Write(byteArray, 0, byteArray.Length);
                 dataStream.Close();
@@ -72,6 +75,15 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
         {
             try
             {
+                if (this.request != null && !this.request.Method.Equals("GET"))
+                {
+                    using (WebResponse response = this.request.GetResponse())
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                    {
+                        responseFromServer = reader.ReadToEnd();
+                    }
+                    return responseFromServer;
+                }
                 WebClient wc = new WebClient();
                 Uri uri = new Uri(m_Url);
                 wc.Credentials = CredentialCache.DefaultCredentials;
