@@ -343,15 +343,28 @@ namespace Evritra.SimpleTap
                 {
                     if (bDisposing)
                     {
+                        if (null != m_EventMouseUp)
+                        {
+                            m_EventMouseUp.Set();
+                        }
+                        // A worker still waiting keeps the handles; they are left open for it.
+                        bool bWorkerRunning = IsMoving;
+
                         if (null != m_EventTileMovedFromEdge)
                         {
-                            m_EventTileMovedFromEdge.Close();
+                            if (!bWorkerRunning)
+                            {
+                                m_EventTileMovedFromEdge.Close();
+                            }
                             m_EventTileMovedFromEdge = null;
                         }
 
                         if (null != m_EventMouseUp)
                         {
-                            m_EventMouseUp.Close();
+                            if (!bWorkerRunning)
+                            {
+                                m_EventMouseUp.Close();
+                            }
                             m_EventMouseUp = null;
                         }
 
