@@ -609,6 +609,7 @@ namespace Evritra.SimpleTap
 
                 // Clear Variables used to keep track of tile animations.
                 m_TileAnimationsCompleted = 0;
+                m_PointsTilesMovingTo.Clear();
 
                 // Unplug Tiles and plug into workspace.
                 foreach (Tile tileToMove in m_MovingTiles)
