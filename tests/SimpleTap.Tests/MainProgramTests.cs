@@ -137,6 +137,12 @@ namespace SimpleTap.Tests
             // Choosing a background again moves it to the front rather than adding it twice.
             NewManager().SetCustomThemeAsCurrent(new CustomTheme(first));
             Assert.Equal(new[] { first, second }, new CustomThemeRepository().GetCustomThemes().Select(t => t.Source).Take(2));
+
+            // A slot whose file is gone is skipped on reading; the save leaves no second copy behind.
+            new CustomThemeRepository().SetCustomTheme(1, new CustomTheme(Path.Combine(folder, "gone.png")));
+            new CustomThemeRepository().SetCustomTheme(2, new CustomTheme(second));
+            NewManager().SetCustomThemeAsCurrent(new CustomTheme(second));
+            Assert.Equal(new[] { second, first }, new CustomThemeRepository().GetCustomThemes().Select(t => t.Source));
         }
 
         [Fact]

@@ -94,6 +94,16 @@ namespace Evritra.SimpleTap.Themes
                     number++;
                 }
             }
+            // Slots after the list that still hold a theme are emptied, so a removed or skipped
+            // theme is not read back again.
+            int limit = _repository.GetMaximumLimit();
+            for (; number < limit; number++)
+            {
+                if (!string.IsNullOrEmpty(_repository.GetSpecificTheme(number).Source))
+                {
+                    _repository.SetCustomTheme(number, new CustomTheme());
+                }
+            }
         }
     }
 }
