@@ -4059,6 +4059,11 @@ namespace Evritra.SimpleTap
             {
                 // A null value is replaced by an empty Badge. The getter therefore returns null
                 // only before the first set or after RemoveBadge.
+                if (_badge != null)
+                {
+                    gridTile.Children.Remove(_badge);
+                }
+
                 _badge = value ?? new Badge();
 
                 _badge.Width = _badge.Height = 30;
@@ -4069,8 +4074,8 @@ namespace Evritra.SimpleTap
                 // Badge is above all items on the tile.
                 Panel.SetZIndex(_badge, 3);
 
-                // Each set adds the badge to gridTile. A previously set badge stays in the grid
-                // unless RemoveBadge ran first.
+                // Each set adds the badge to gridTile. A previously set badge was taken out of the
+                // grid above.
                 gridTile.Children.Add(_badge);
             }
         }
