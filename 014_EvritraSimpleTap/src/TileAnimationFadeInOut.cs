@@ -154,8 +154,9 @@ namespace Evritra.SimpleTap
                     if (false == Failure)
                     {
                         m_Storyboard.FillBehavior = FillBehavior.Stop;
-                        // A new handler is attached on every call, so after several Animate calls
-                        // the completion code runs once per call when the storyboard completes.
+                        // The handler is detached before it is attached again, so the completion
+                        // code runs once each time the storyboard completes.
+                        m_Storyboard.Completed -= new EventHandler(m_Storyboard_Completed);
                         m_Storyboard.Completed += new EventHandler(m_Storyboard_Completed);
                         m_Storyboard.Begin();
                         retVal = true;
