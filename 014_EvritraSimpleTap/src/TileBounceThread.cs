@@ -319,7 +319,12 @@ namespace Evritra.SimpleTap
                                 // stop event while WaitAny is using it.
                                 Monitor.Enter(SyncDispose , ref bSyncGranted);
 
-                                if (null != m_waitHandles)
+                                if (true == m_bDisposed)
+                                {
+                                    // the stop event is already closed, so no wait is possible
+                                    break;
+                                }
+                                else if (null != m_waitHandles)
                                 {
                                     // reduce the number of unnecessary thread switches
                                     int nRes = WaitHandle.WaitAny(m_waitHandles, (int)lSleepMillis);
