@@ -130,6 +130,11 @@ namespace Evritra.SimpleTap
 				{
 					MouseDoubleClick -= UserControl_MouseDoubleClick;
 				}
+				else
+				{
+					MouseDoubleClick -= UserControl_MouseDoubleClick;
+					MouseDoubleClick += UserControl_MouseDoubleClick;
+				}
 
 			}
 		}
