@@ -205,8 +205,9 @@ namespace Evritra.SimpleTap
                 {
                     if (Async)
                     {
-                        // A new handler is added on every async update and never removed, so after
-                        // N async updates each status event runs the handler N times.
+                        // The handler is removed before being added again, so each status event
+                        // runs it only once.
+                        m_wr.GotWirelessStatus -= new Evritra.Api.Wireless.Wireless.GotWirelessStatusHandler(m_wr_GotWirelessStatus);
                         m_wr.GotWirelessStatus += new Evritra.Api.Wireless.Wireless.GotWirelessStatusHandler(m_wr_GotWirelessStatus);
                         m_wr.AsyncGetWirelessStatus();
                     }
