@@ -104,7 +104,8 @@ namespace Evritra.SimpleTap
             set
             {
                 // A null value installs a fresh Badge instead of clearing; use RemoveBadge to
-                // clear. Each set adds to Contents without removing any earlier badge.
+                // clear. Each set replaces any earlier badge in Contents.
+                RemoveBadge();
                 _badge = value ?? new Badge();
                 // Pins the badge to a fixed 30 by 30 square in the top-right corner, inset 10 on
                 // each side.
