@@ -122,8 +122,16 @@ namespace Evritra.SimpleTap.Tutorial
                 {
                     using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(img))
                     {
-                        BitmapSource bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                        control.Source = bmpSrc;
+                        IntPtr hBitmap = bmp.GetHbitmap();
+                        try
+                        {
+                            BitmapSource bmpSrc = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                            control.Source = bmpSrc;
+                        }
+                        finally
+                        {
+                            NativeMethods.DeleteObject(hBitmap);
+                        }
                     }
                 }
             }

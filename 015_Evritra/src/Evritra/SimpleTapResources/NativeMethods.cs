@@ -85,6 +85,10 @@ namespace Evritra.SimpleTapResources
         [DllImport( "user32.dll" )]
         public static extern int GetWindowThreadProcessId( IntPtr hWnd, out int lpdwProcessId );
 
+        [DllImport( "gdi32.dll" )]
+        [return: MarshalAs( UnmanagedType.Bool )]
+        public static extern bool DeleteObject( IntPtr hObject );
+
         [DllImport( "user32.dll", CharSet = CharSet.Unicode )]
         public static extern uint RegisterWindowMessage( string lpString );
 
