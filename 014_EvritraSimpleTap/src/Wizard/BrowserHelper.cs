@@ -183,8 +183,17 @@ namespace Evritra.SimpleTap.Wizard
                 {
                     try
                     {
-                        // The HBITMAP from GetHbitmap is not freed here.
-                        ImageSource icon = Imaging.CreateBitmapSourceFromHBitmap(favIcon.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(favIcon.Width, favIcon.Height));
+                        // The HBITMAP from GetHbitmap is freed once the image source is created.
+                        IntPtr hBitmap = favIcon.GetHbitmap();
+                        ImageSource icon;
+                        try
+                        {
+                            icon = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(favIcon.Width, favIcon.Height));
+                        }
+                        finally
+                        {
+                            NativeMethods.DeleteObject(hBitmap);
+                        }
                         fileinfo.FileIcon = icon;
                         // A download that finished no longer needs its entry, so it is disposed
                         // and dropped from the expiry list.
