@@ -126,7 +126,7 @@ namespace Evritra.SimpleTap.Wizard
         /// </summary>
         public int CompareTo(FileInformation fileInfo)
         {
-            return DisplayName.CompareTo(fileInfo.displayName);
+            return String.Compare(DisplayName, fileInfo.displayName);
         }
 
         private ImageSource getImageSourceFromFilePath(String strFilePath)
