@@ -83,8 +83,8 @@ namespace Evritra.SimpleTap.Wizard.NewTileSteps
         /// </summary>
         private void DownloadComplete(System.Drawing.Bitmap FavIcon)
         {
-            // m_downloadFuncs is replaced on every URL preview, so an older download can still
-            // finish here and overwrite a newer tile's icon.
+            // m_downloadFuncs is replaced on every URL preview. UpdateTilePreview only forwards
+            // the result of the most recent download to this method.
             if (null != m_downloadFuncs)
             {
                 if (null != FavIcon)
@@ -127,7 +127,13 @@ namespace Evritra.SimpleTap.Wizard.NewTileSteps
                 // DownloadComplete, and only when the machine is online.
                 case TileTarget.Url:
                     _wizard.preview.SetIcon(_tileData.TileIcon);
-                    m_downloadFuncs = new DownloadFuncs(DownloadComplete);
+                    DownloadFuncs downloadFuncs = null;
+                    downloadFuncs = new DownloadFuncs(icon =>
+                    {
+                        if (ReferenceEquals(downloadFuncs, m_downloadFuncs))
+                            DownloadComplete(icon);
+                    });
+                    m_downloadFuncs = downloadFuncs;
                     // Offline, no download starts and the default icon stays.
                     if(InternetConnection)
                     {
@@ -181,8 +187,8 @@ namespace Evritra.SimpleTap.Wizard.NewTileSteps
         /// <returns>True, if there is no error.</returns>
         public bool OnActivate( object data )
         {
-            // This stays false when data is not a NewTileData, so activating with null data counts
-            // as a failure.
+            // This stays false when no tile data is available, neither passed in nor kept from an
+            // earlier activation.
             Boolean refreshedRecentFilesControl = false;
             try
             {
@@ -191,7 +197,11 @@ namespace Evritra.SimpleTap.Wizard.NewTileSteps
                     _wizard.BrowseButton.IsEnabled = true;
                 }
                 this.Focus();
-                _tileData = data as NewTileData;
+                NewTileData newTileData = data as NewTileData;
+                if (null != newTileData)
+                {
+                    _tileData = newTileData;
+                }
                 if (null != _tileData)
                 {
                     switch (_tileData.TileTargetType)
