@@ -95,13 +95,11 @@ namespace Evritra.SimpleTap {
                             // This prevents the user from adding the same tile to the same workspace
                             bool already_added = false;
 
-                            // Only Normal tiles are checked for duplicates; other tile types can
-                            // be added to the same workspace more than once.
-                            if (AddonInfo.TileType.Normal == t.TileInfo.Type) {
-                                int index = m_TileArray.IndexOf(t);
-                                if (index != -1) {
-                                    already_added = true;
-                                }
+                            // The same tile instance is never added twice; other tiles of a
+                            // non-Normal type may be added to the same workspace more than once.
+                            int index = m_TileArray.IndexOf(t);
+                            if (index != -1) {
+                                already_added = true;
                             }
 
                             // Add tile
@@ -115,9 +113,7 @@ namespace Evritra.SimpleTap {
                                     Tile t2 = (Tile)m_TileArray[newtile];
                                     if (null != t2) {
 
-                                        // Handlers are attached here, once per successful add;
-                                        // adding the same instance again (allowed for non-Normal
-                                        // types) attaches them a second time.
+                                        // Handlers are attached here, once per successful add.
                                         t2.MouseDown += new MouseButtonEventHandler(this.TileMouseDown);
                                         t2.KeyUp += new KeyEventHandler(this.TileKeyUp);
 
