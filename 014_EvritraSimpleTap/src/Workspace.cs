@@ -856,7 +856,7 @@ namespace Evritra.SimpleTap
             try
             {
                 // set property m_windowClickPosition
-                m_windowClickPosition = e.GetPosition(this);
+                m_windowClickPosition = e.GetPosition(SimpleTapStatus.SimpleTapDesktop);
             }
             catch (Exception ex)
             {
