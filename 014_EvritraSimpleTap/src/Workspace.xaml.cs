@@ -454,23 +454,30 @@ namespace Evritra.SimpleTap {
                             }
                         }
 
-                        // The last aligning tile to finish signals the waiting code; the counter
-                        // is decremented only on this path, so a move that fails before this point
-                        // leaves it unchanged.
-                        if (bGettingAligned)
-                        {
-                            // The decrement reads and writes through two separate locked calls, so
-                            // it is not atomic as a whole when several movers finish at once.
-                            TilesGettingAligned--;
-                            if (TilesGettingAligned == 0)
-                                if (null != TilesFinishedAligning)
-                                    TilesFinishedAligning.Set();
-                        }
-
                     }
                 }
             }
             catch (Exception e){CLog.writeException("Unhandled exception2", TilesLogInfo.methodName(), e);}
+
+            // The last aligning tile to finish signals the waiting code; the counter is
+            // decremented on every path, including a move that failed, and the decrement and
+            // test are made under one lock.
+            if (bGettingAligned)
+            {
+                try
+                {
+                    bool bLastAligned;
+                    lock (TileAlignCounterLock)
+                    {
+                        this._TilesGettingAligned--;
+                        bLastAligned = (this._TilesGettingAligned == 0);
+                    }
+                    if (bLastAligned)
+                        if (null != TilesFinishedAligning)
+                            TilesFinishedAligning.Set();
+                }
+                catch (Exception e) { CLog.writeException("Unhandled exception", TilesLogInfo.methodName(), e); }
+            }
 
             // This reset is kept apart from the animation's try block so the tile's auto-move
             // flags are always cleared, even when the move threw; otherwise the tile would stay
