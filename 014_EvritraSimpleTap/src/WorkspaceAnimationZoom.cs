@@ -96,8 +96,8 @@ namespace Evritra.SimpleTap
                         // Stop removes animated values when done; the completion handler writes
                         // the final scale and margin as local values instead.
                         this.m_Storyboard.FillBehavior = FillBehavior.Stop;
-                        // Attached on every call and never detached, so after n calls the handler
-                        // runs n times per completion.
+                        // Detached before attaching so the handler runs once per completion.
+                        this.m_Storyboard.Completed -= new EventHandler(m_Storyboard_Completed);
                         this.m_Storyboard.Completed += new EventHandler(m_Storyboard_Completed);
                         this.m_Storyboard.Begin();
                         bSuccess = true;
@@ -223,8 +223,8 @@ namespace Evritra.SimpleTap
                         // Scales about the middle of the grid.
                         m_Element.RenderTransformOrigin = new Point(CenterX, CenterY);
 
-                        // Children are only added, never cleared, so earlier animations stay in
-                        // the storyboard and run again on the next Begin.
+                        // Earlier animations are cleared so only this call's animations run.
+                        m_Storyboard.Children.Clear();
                         m_Storyboard.Children.Add(xaxis);
                         m_Storyboard.Children.Add(yaxis);
 
