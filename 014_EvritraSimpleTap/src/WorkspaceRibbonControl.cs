@@ -164,8 +164,8 @@ namespace Evritra.SimpleTap
         }
 
         /// <summary>
-        /// Next pattern key is the last subkey name plus 1. A missing key or no subkeys gives "1",
-        /// and a non-numeric last name is logged and also gives "1". Example: last "4" gives "5".
+        /// Next pattern key is the highest subkey number plus 1. A missing key or no subkeys gives "1",
+        /// and a non-numeric name is logged and also gives "1". Example: highest "4" gives "5".
         /// </summary>
         private static string FindNextRegLocation()
         {
@@ -177,10 +177,9 @@ namespace Evritra.SimpleTap
                 string[] regPatterns = regKey.GetSubKeyNames();
                 if (regPatterns != null && regPatterns.Length > 0)
                 {
-                    string lastKeyName = regPatterns[regPatterns.Length - 1];
                     try
                     {
-                        iNextRegLocation = Convert.ToInt32(lastKeyName) + 1;
+                        iNextRegLocation = regPatterns.Max(keyName => Convert.ToInt32(keyName, CultureInfo.InvariantCulture)) + 1;
                     }
                     catch (Exception ex)
                     {
@@ -1832,8 +1831,15 @@ namespace Evritra.SimpleTap
                     WorkspaceGrid.ColumnDefinitions.Add(columnDefinition);
                     columnDefinition.Width = GridLength.Auto;
 
+                    if (leftOrRight == NewWorkspaceLocation.Left)
+                    {
+                        foreach (UIElement child in WorkspaceGrid.Children)
+                        {
+                            Grid.SetColumn(child, Grid.GetColumn(child) + 1);
+                        }
+                    }
                     WorkspaceGrid.Children.Add(workspace);
-                    Grid.SetColumn(workspace, WorkspaceGrid.ColumnDefinitions.Count -1);
+                    Grid.SetColumn(workspace, leftOrRight == NewWorkspaceLocation.Left ? 0 : WorkspaceGrid.ColumnDefinitions.Count -1);
 
                     if(SimpleTapStatus.ZoomedState == WorkspaceZoomedState.ZoomedOut)
                     {
