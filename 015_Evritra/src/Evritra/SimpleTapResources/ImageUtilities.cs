@@ -14,8 +14,16 @@ namespace Evritra.SimpleTapResources
 	{
 		public static BitmapSource loadBitmap(Bitmap source)
 		{
-			// Int32Rect.Empty converts the whole bitmap.
-			return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(source.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+			IntPtr hBitmap = source.GetHbitmap();
+			try
+			{
+				// Int32Rect.Empty converts the whole bitmap.
+				return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+			}
+			finally
+			{
+				NativeMethods.DeleteObject(hBitmap);
+			}
 		}
 		
         /// <summary>
@@ -36,8 +44,16 @@ namespace Evritra.SimpleTapResources
                         // been set.
                         using (Bitmap bitmap = new Bitmap(srcBitmap))
                         {
-                            System.Windows.Media.Imaging.BitmapSource bs = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-                            destImage.Source = bs;
+                            IntPtr hBitmap = bitmap.GetHbitmap();
+                            try
+                            {
+                                System.Windows.Media.Imaging.BitmapSource bs = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                                destImage.Source = bs;
+                            }
+                            finally
+                            {
+                                NativeMethods.DeleteObject(hBitmap);
+                            }
                         }
                     }
                     else
@@ -77,10 +93,18 @@ namespace Evritra.SimpleTapResources
                     {
                         using (Bitmap bitmap = new Bitmap(imgSrc))
                         {
-                            System.Windows.Media.Imaging.BitmapSource bs = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(),
-                                IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-                            imgDest.Source = bs;
-                            func_rtn = true;
+                            IntPtr hBitmap = bitmap.GetHbitmap();
+                            try
+                            {
+                                System.Windows.Media.Imaging.BitmapSource bs = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                                    IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                                imgDest.Source = bs;
+                                func_rtn = true;
+                            }
+                            finally
+                            {
+                                NativeMethods.DeleteObject(hBitmap);
+                            }
                         }
                     }
                 }
