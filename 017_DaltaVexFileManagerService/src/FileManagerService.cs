@@ -33,7 +33,7 @@ namespace DaltaVex.FileManager.Service
 
             // When usage is at or above the limit, free space shows as EMPTY_SIZE rather than a
             // negative size.
-            var free = limit != -1L
+            var free = limit != -1L && usage != -1L
                            ? (limit - usage) > 0L
                                  ? sizeFormatter.FormatSize(limit - usage)
                                  : EMPTY_SIZE

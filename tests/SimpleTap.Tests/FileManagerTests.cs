@@ -120,6 +120,9 @@ namespace SimpleTap.Tests
             Assert.Equal("3 GB", known.Free);
             Assert.Equal(25d, known.PercentUsed);
 
+            library.Usage = -1L;
+            Assert.Equal("??", Configure(new RecordingProcessProvider(), library).GetAccountStatus().Free);
+
             SetInstallDir(null);
             AccountStatus unknown = Configure(new RecordingProcessProvider(), library).GetAccountStatus();
             Assert.Equal("??", unknown.Used);
