@@ -1106,7 +1106,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 // Swaps in a new collection before fetching, so photos added during this load go
                 // into the fresh list. The queued clear then runs against whatever the field holds
                 // when the dispatcher processes it.
-                obsCollectionPhotostream = new ObservableCollection<Photo>();
+                ExploreCollection = new ObservableCollection<Photo>();
                 var exe = new workerdelegate(() =>
                 {
                     if (ExploreViewModel.obsCollectionPhotostream != null && ExploreViewModel.obsCollectionPhotostream.Count > 0)
@@ -1157,7 +1157,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                     }
                     // This check runs right after the load. Photos queued on the dispatcher may
                     // not have been added yet, so the count can still be 0 here.
-                    if (ExploreViewModel.obsCollectionPhotostream != null)
+                    if (ExploreViewModel.obsCollectionPhotostream != null && ExploreViewModel.obsCollectionPhotostream.Count > 0)
                     {
                         if (ExploreViewModel.obsCollectionPhotostream.Count > 0)
                         {
@@ -1167,7 +1167,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                             ViewNoPictures = Visibility.Hidden;
                         }
                     }
-                    else if (FlickrVariables.NetStatus)
+                    else if (totalItems == 0)
                     {
                         ViewPagination = Visibility.Hidden;
                         OnPropertyChanged("ViewPagination");
