@@ -616,6 +616,12 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                  // Drops the aggregate reference, so InitialiseRightSideView cannot be used after
                  // Dispose.
                  m_AggregateTileBaseViewModel = null;
+                 if (TimerClock != null)
+                 {
+                     TimerClock.Stop();
+                     TimerClock.Tick -= new EventHandler(TimerClock_Tick);
+                     TimerClock = null;
+                 }
             }
             catch (ArgumentNullException argumentNull)
             {
