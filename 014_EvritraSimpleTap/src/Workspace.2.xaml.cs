@@ -200,7 +200,7 @@ namespace Evritra.SimpleTap
 
                                     // The move is counted before the thread starts, so the tally
                                     // already includes it by the time autoMove runs.
-                                    ++TilesGettingAligned;
+                                    lock (TileAlignCounterLock) { ++this._TilesGettingAligned; }
 
                                     Thread threadScale = new System.Threading.Thread(() =>
                                     {
