@@ -1154,6 +1154,7 @@ namespace Evritra.SimpleTapAddOns
                 catch (Exception exception)
                 {
                     CLog.writeException(exception.Message, "Query Media Player For Audio Lists", exception, 0, null, null);
+                    this.GettingAudioFiles = false;
                 }
             }
 
