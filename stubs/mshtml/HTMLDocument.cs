@@ -3,7 +3,7 @@
 namespace mshtml
 {
     /// <summary>
-    /// Called for a click anywhere in the document; true means the click was handled.
+    /// Called for a click anywhere in the document; false cancels the click's own action.
     /// </summary>
     public delegate bool HTMLDocumentEvents2_onclickEventHandler(IHTMLEventObj pEvtObj);
 

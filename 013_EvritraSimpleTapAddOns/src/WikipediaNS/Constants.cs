@@ -188,7 +188,7 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
         /// <summary>
         /// String Self.
         /// </summary>
-        public const string StrSelf = "self";
+        public const string StrSelf = "_self";
 
         /// <summary>
         /// "Silent" string.

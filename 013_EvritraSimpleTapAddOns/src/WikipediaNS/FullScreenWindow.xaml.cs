@@ -226,7 +226,9 @@ using Evritra.TELREVEX.Core.Logging;
                                     newWebBrowser.Navigate(new Uri(url));
                                 else
                                     newWebBrowser.Navigate(anchor.href);
-                                return true;
+                                // False cancels the link's own action, so the article stays in
+                                // this window.
+                                return false;
                             }
                         }
                         return false;
