@@ -130,6 +130,7 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
             if (e.Key == Key.Tab && lstBox.SelectedItem != null)
             {
                 pop.IsOpen = false;
+                currentRequest = null;
                 // With DisplayMemberPath set, the text is read by reflection from that property of
                 // the item, so the property must exist on the item's type.
                 TargetControl.Text = string.IsNullOrEmpty(DisplayMemberPath) ? lstBox.SelectedItem.ToString() : lstBox.SelectedItem.GetType().GetProperty(DisplayMemberPath).GetValue(lstBox.SelectedItem, null).ToString();
@@ -159,6 +160,8 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
         }
 
         private KeyConverter conv = new KeyConverter();
+
+        private WebClient currentRequest;
 
         /// <summary>
         /// Back and Delete count as edits; any other key counts only if KeyConverter names it with
@@ -209,6 +212,7 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
         public void SetTextAndHide()
         {
             pop.IsOpen = false;
+            currentRequest = null;
 
             if (lstBox.SelectedItem != null)
             {
@@ -254,15 +258,19 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
             if (TargetControl.Text.Length < MinTypedCharacters)
             {
                 pop.IsOpen = false;
+                currentRequest = null;
                 lstBox.ItemsSource = null;
                 return;
             }
 
 #endregion
 
-            // Every call makes a new client, so fast typing can leave several requests open; each
-            // result replaces the list when it arrives, in whatever order they finish.
+            // Every call makes a new client and cancels the one before it; only the latest
+            // request's result replaces the list.
+            if (currentRequest != null)
+                currentRequest.CancelAsync();
             WebClient wc = new WebClient();
+            currentRequest = wc;
             // The address is the two string table parts plus the lower-cased text, escaped.
             Uri uri = new Uri(Wikipedia_Impl.RetrieveCultureInfo("SearchUrlPart1") + Wikipedia_Impl.RetrieveCultureInfo("SearchUrlPart2") + Uri.EscapeDataString(TargetControl.Text.ToLower()));            
             wc.Credentials = CredentialCache.DefaultCredentials;
@@ -275,6 +283,8 @@ namespace Evritra.SimpleTapAddOns.WikipediaNS
 
         void wc_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {          
+            if (sender != currentRequest)
+                return;
             List<string> list = new List<string>();
             // Failed or cancelled requests count as empty, so the popup closes.
             String str = (e.Error == null && !e.Cancelled) ? e.Result.ToString() : String.Empty;
