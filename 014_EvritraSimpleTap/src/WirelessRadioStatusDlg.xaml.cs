@@ -129,7 +129,7 @@ namespace Evritra.SimpleTap
         {
             try
             {
-			//Exit by ESC Key - for 49364-AirplaneModeToggleTile-E1-80 #2
+			//Exit by ESC Key
                 if (Keyboard.IsKeyDown(Key.Escape))
                 {
                     Close();

@@ -22,8 +22,7 @@ namespace Evritra.SimpleTap.Wizard
             InitializeComponent();
             this.LayoutUpdated += WizardLayoutUpdated;
 
-            // Issue - CR
-            // Fix - For first page, we need to call OnActivate() the first time the wizard is loaded.
+            // For first page, we need to call OnActivate() the first time the wizard is loaded.
             this.Loaded += WizardLoaded;
         }
 
@@ -190,8 +189,7 @@ namespace Evritra.SimpleTap.Wizard
             }
             else
             {
-                // Issue - CR
-                // Fix - If we go backwards, we need to call OnBack() with the current page.
+                // If we go backwards, we need to call OnBack() with the current page.
                 // If OnBack returns true, we want to go ahead and move to the next (previous)
                 // page.
                 if (page == null || page.OnBack(Data))
@@ -352,8 +350,7 @@ namespace Evritra.SimpleTap.Wizard
         {
             double result = 0;
 
-            // Issue - CR
-            // Fix - Don't search for children - just get each column's width.
+            // Don't search for children - just get each column's width.
             foreach (ColumnDefinition col in Panels.ColumnDefinitions)
             {
                 // Uses the widest column so every page gets the same width and the margin
