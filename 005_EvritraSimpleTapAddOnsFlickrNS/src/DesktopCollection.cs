@@ -89,27 +89,27 @@ namespace Evritra.SimpleTapAddOns.FlickrNS
             }
             catch (ArgumentNullException ex)
             {
-                CLog.writeException(ex.Message, "DesktopCollection", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "DesktopCollection", ex, 0L, null, null);
             }
             catch (System.Security.SecurityException ex)
             {
-                CLog.writeException(ex.Message, "DesktopCollection", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "DesktopCollection", ex, 0L, null, null);
             }
             catch (ArgumentException ex)
             {
-                CLog.writeException(ex.Message, "DesktopCollection", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "DesktopCollection", ex, 0L, null, null);
             }
             catch (PathTooLongException ex)
             {
-                CLog.writeException(ex.Message, "DesktopCollection", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "DesktopCollection", ex, 0L, null, null);
             }
             catch (InvalidOperationException ex)
             {
-                CLog.writeException(ex.Message, "DesktopCollection", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "DesktopCollection", ex, 0L, null, null);
             }
             catch (Exception ex)
             {
-                CLog.writeException(ex.Message, "DesktopCollection", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "DesktopCollection", ex, 0L, null, null);
             }
         }
 
@@ -170,7 +170,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS
                                         catch (IOException ex)
                                         {
                                             // A container that cannot be listed as a folder gets no node.
-                                            CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                                            CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", ex, 0L, null, null);
                                             continue;
                                         }
                                         if (directories.Length > 0)
@@ -189,15 +189,15 @@ namespace Evritra.SimpleTapAddOns.FlickrNS
             }
             catch (FileNotFoundException ex)
             {
-                CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", ex, 0L, null, null);
             }
             catch (ArgumentException ex)
             {
-                CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", ex, 0L, null, null);
             }
             catch (UnauthorizedAccessException ex)
             {
-                CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "ExplorerTreeView_Expanded", ex, 0L, null, null);
             }
         }
 
@@ -241,7 +241,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS
             }
             catch (Exception ex)
             {
-                CLog.writeException(ex.Message, "ShowKnownFolderProperties", (Exception)ex, 0L, (byte[])null, (System.Diagnostics.StackTrace)null);
+                CLog.writeException(ex.Message, "ShowKnownFolderProperties", ex, 0L, null, null);
             }
         }
 
