@@ -1518,8 +1518,8 @@ namespace Evritra.SimpleTap
 							}
 
 							double dDivisionFactor = 0;
-							double dXDistance = (double) 0.0;
-							double dYDistance = (double) 0.0;
+							double dXDistance = 0.0;
+							double dYDistance = 0.0;
 
 							// Velocity is the distance from the oldest recorded point divided by a
 							// factor: ThirdPoint / 2, SecondPoint / 1.5, FirstPoint / 1. At left
@@ -2411,8 +2411,8 @@ namespace Evritra.SimpleTap
 						DoubleAnimation daAlpha = new DoubleAnimation();
 						if ( daAlpha != null )
 						{
-							daAlpha.From = (double) fromAlpha;
-							daAlpha.To = (double) toAlpha;
+							daAlpha.From = fromAlpha;
+							daAlpha.To = toAlpha;
 							daAlpha.Duration = new Duration( TimeSpan.FromMilliseconds( m_iFadeInTimeMs ) );
 							daAlpha.AutoReverse = false;
 						
@@ -3678,7 +3678,7 @@ namespace Evritra.SimpleTap
 								{
 									// Arguments are passed as an object array: the neighbour
 									// index, then the side.
-									SimpleTapStatus.ActiveWorkspace.DrawJoinLine( new object[] { (int) iTileWithLine, (DirectionType) eWhichSide } );
+									SimpleTapStatus.ActiveWorkspace.DrawJoinLine( new object[] { iTileWithLine, eWhichSide } );
 								}
 								else
 								{

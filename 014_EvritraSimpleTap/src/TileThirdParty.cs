@@ -272,7 +272,7 @@ namespace Evritra.SimpleTap
                 {
                     // Passed as a plain Delegate, so the add-on method must take a parameter that
                     // an Action can be assigned to.
-                    Delegate d = (Delegate)(closeCallback);
+                    Delegate d = closeCallback;
 
                     object[] args = new object[] { d };
 
@@ -306,7 +306,7 @@ namespace Evritra.SimpleTap
                 {
                     // This callback lets the add-on ask the whole panel to exit, not only its own
                     // tile.
-                    Delegate d = (Delegate)(closeCallback);
+                    Delegate d = closeCallback;
 
                     object[] args = new object[] { d };
 

@@ -62,7 +62,7 @@ namespace Evritra.SimpleTap {
                                 MouseButtonEventArgs me2 = new MouseButtonEventArgs(
                                     Mouse.PrimaryDevice,
                                     Environment.TickCount,
-                                    MouseButton.Left) { RoutedEvent = Mouse.MouseUpEvent, Source = (Object)t };
+                                    MouseButton.Left) { RoutedEvent = Mouse.MouseUpEvent, Source = t };
 
                                 // Press before release; raising them the other way round would end
                                 // a press that has not started.
@@ -798,12 +798,12 @@ namespace Evritra.SimpleTap {
                         MouseButtonEventArgs me = new MouseButtonEventArgs(
                             Mouse.PrimaryDevice,
                             Environment.TickCount,
-                            MouseButton.Left) { RoutedEvent = Mouse.MouseDownEvent, Source = (Object)zoom_out };
+                            MouseButton.Left) { RoutedEvent = Mouse.MouseDownEvent, Source = zoom_out };
 
                         MouseButtonEventArgs me2 = new MouseButtonEventArgs(
                             Mouse.PrimaryDevice,
                             Environment.TickCount,
-                            MouseButton.Left) { RoutedEvent = Mouse.MouseUpEvent, Source = (Object)zoom_out };
+                            MouseButton.Left) { RoutedEvent = Mouse.MouseUpEvent, Source = zoom_out };
 
                         zoom_out.RaiseEvent(me);
                         zoom_out.RaiseEvent(me2);

@@ -747,7 +747,7 @@ namespace Evritra.SimpleTap
     {
       // The index is stored so the user returns to the same workspace next time the container
       // opens.
-      RegistryFuncs.setRegistryInt("Software\\Evritra\\SimpleTap\\Settings", "Workspace", (Int32)MyIndex);
+      RegistryFuncs.setRegistryInt("Software\\Evritra\\SimpleTap\\Settings", "Workspace", MyIndex);
     }
 
     /// <summary>

@@ -1074,8 +1074,8 @@ namespace Evritra.SimpleTap
                             // a pointer at (400,300) with a grab point of (50,20) places the
                             // tile's corner at (350,280), before GetValidPoint adjusts it.
                             Point pRightPoint = GetValidPoint(new Point(
-                              (double)(Mouse.GetPosition(SimpleTapStatus.SimpleTapDesktop).X - m_tileClickPosition.X),
-                              (double)(Mouse.GetPosition(SimpleTapStatus.SimpleTapDesktop).Y - m_tileClickPosition.Y)), ActiveTile, ref bBoundsChanged);
+                              Mouse.GetPosition(SimpleTapStatus.SimpleTapDesktop).X - m_tileClickPosition.X,
+                              Mouse.GetPosition(SimpleTapStatus.SimpleTapDesktop).Y - m_tileClickPosition.Y), ActiveTile, ref bBoundsChanged);
                             ActiveTile.moveTile(pRightPoint, true);
 
                             // is the tile on the edge of the screen

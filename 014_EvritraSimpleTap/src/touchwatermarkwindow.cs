@@ -1106,7 +1106,7 @@ namespace Evritra.SimpleTap
                     // Register "full screen" appbar notifications
                     if (0 == m_appBarMsg)
                     {
-                        m_appBarMsg = (uint)NativeMethods.RegisterWindowMessage(APPBARMSG);
+                        m_appBarMsg = NativeMethods.RegisterWindowMessage(APPBARMSG);
 
                         if (0 != m_appBarMsg)
                         {

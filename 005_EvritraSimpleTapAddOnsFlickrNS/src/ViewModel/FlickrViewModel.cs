@@ -380,7 +380,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         OnPropertyChanged("IsExpanded");
                     }
 
-                    if (screenWidth == (fullScreenWidht - Convert.ToInt32( 400)))
+                    if (screenWidth == (fullScreenWidht - 400))
                     {
                         // Values are written both to the aggregate and to this entry. When they
                         // are different objects, both must stay in step.
@@ -393,7 +393,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         flickrViewModel.UserWrapWidth = screenWidth - 80;
                        
                     }
-                    else if (screenWidth == (fullScreenWidht - Convert.ToInt32(80)))
+                    else if (screenWidth == (fullScreenWidht - 80))
                     {
                         flickrViewModel.m_AggregateTileViewModel.RightRectangleWidth = screenWidth + 22;
                         flickrViewModel.m_AggregateTileViewModel.UserControlWidth = screenWidth - 40;

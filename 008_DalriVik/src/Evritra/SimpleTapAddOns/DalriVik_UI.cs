@@ -282,7 +282,7 @@ namespace Evritra.SimpleTapAddOns
                 {
                     // Must run before SetSourceActive, which uses cf and workerGUI set up here.
                     this.cf = mediaListView;
-                    mediaplayerclass = ((WMPLib.WindowsMediaPlayer)(new WMPLib.WindowsMediaPlayer()));
+                    mediaplayerclass = new WMPLib.WindowsMediaPlayer();
                     if (mediaplayerclass != null)
                         mediaCollection = (mediaplayerclass.mediaCollection as IWMPMediaCollection2);
 
@@ -1275,7 +1275,7 @@ namespace Evritra.SimpleTapAddOns
                     // Reading this property can write a placeholder image to disk through
                     // SavePicture.
                     if (this.queryCurrentFile != null)
-                        return SavePicture((IWMPMedia)this.queryCurrentFile);
+                        return SavePicture(this.queryCurrentFile);
                     else
                         return null;
                 }
