@@ -212,8 +212,7 @@ namespace Evritra.SimpleTap
                 {
                     if (string.IsNullOrEmpty(updateDir))
                     {
-                        string personalDir = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                        updateDir = personalDir;
+                        updateDir = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                     }
                 }
                 catch (Exception exc)

@@ -345,9 +345,7 @@ namespace Evritra.SimpleTap
 
         public static bool IsTileOnEdge()
         {
-            bool ret_val = false;
-
-            return ret_val;
+            return false;
         }
         #endregion
 

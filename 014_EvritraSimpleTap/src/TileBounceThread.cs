@@ -218,9 +218,7 @@ namespace Evritra.SimpleTap
                         // signalled, the tile slot goes null, or the dispatcher shuts down.
                         while (0 != XVelocity || 0 != YVelocity)
                         {
-                            DateTime thenTimeSpan = DateTime.Now;
-
-                            lThen = thenTimeSpan.Ticks;
+                            lThen = DateTime.Now.Ticks;
 
                             if (null == m_TileArray[TileID])
                             {
@@ -291,9 +289,7 @@ namespace Evritra.SimpleTap
                                 }
 
                             }
-                            DateTime nowTimeSpan = DateTime.Now;
-
-                            lNow = nowTimeSpan.Ticks;
+                            lNow = DateTime.Now.Ticks;
                             // convert to millis
                             lSleepMillis = (lNow - lThen) / 10000;
                             /*

@@ -86,8 +86,7 @@ namespace Evritra.SimpleTap
         {
             try
             {
-                string sCurrentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                Environment.CurrentDirectory = sCurrentDir;
+                Environment.CurrentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             }
             catch (Exception ex)
             {

@@ -27,8 +27,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.View
 
             if (openFileDialog.ShowDialog() == true)
             {
-                string imageName = openFileDialog.FileName;
-                Image.Text = imageName;
+                Image.Text = openFileDialog.FileName;
                 try
                 {
                     Uploaded_Image.Source = new BitmapImage(new Uri(Image.Text, UriKind.RelativeOrAbsolute));

@@ -51,8 +51,7 @@ namespace Evritra.SimpleTap.Themes
                         
             if (RegistryFuncs.getRegistryString(Registry.CurrentUser, themesRegistryPath, registryName, ref source))
             {
-                CustomTheme customTheme = new CustomTheme(source);
-                newTheme = customTheme;
+                newTheme = new CustomTheme(source);
             }
             return newTheme;
         }
@@ -64,8 +63,7 @@ namespace Evritra.SimpleTap.Themes
             {
                 const string formatString = "CustomTheme{0}";
                 string registryName = String.Format(formatString, themeNumber);
-                bool success = RegistryFuncs.setRegistryString(themesRegistryPath,registryName, theme.Source);
-                result = success;
+                result = RegistryFuncs.setRegistryString(themesRegistryPath,registryName, theme.Source);
             }
             return result;
         }

@@ -1000,10 +1000,7 @@ namespace Evritra.SimpleTapAddOns
                     if(mp.ImageFile.Contains("@@@"))
                     {                       
 
-                        string mdataimg = ReplacePicture(mp.File, mp.ImageFile);                      
-
-
-                        mp.ImageFile = mdataimg;                           
+                        mp.ImageFile = ReplacePicture(mp.File, mp.ImageFile);                           
                     }                       
 
                     // Cancellation is checked only after an item's thumbnail is done, so a cancel
