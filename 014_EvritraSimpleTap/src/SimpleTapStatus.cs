@@ -443,7 +443,7 @@ namespace Evritra.SimpleTap
                 // In landscape, 70 is taken off the height. In portrait it is taken off the width
                 // instead, as CalcDesktopWidth shows, so the total reserved space is 70 either
                 // way.
-                dbl = PrimaryScreenHeight - 70;
+                dbl = PrimaryScreenHeight - SimpleTapFuncs.ToolbarHeight;
             }
             else
             {
@@ -462,7 +462,7 @@ namespace Evritra.SimpleTap
             }
             else
             {
-                dbl = PrimaryScreenWidth - 70;
+                dbl = PrimaryScreenWidth - SimpleTapFuncs.ToolbarHeight;
             }
 
             return dbl;

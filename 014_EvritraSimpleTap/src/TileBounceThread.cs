@@ -291,15 +291,15 @@ namespace Evritra.SimpleTap
                             }
                             lNow = DateTime.Now.Ticks;
                             // convert to millis
-                            lSleepMillis = (lNow - lThen) / 10000;
+                            lSleepMillis = (lNow - lThen) / TileData.TICKS_PER_MS;
                             /*
                             * Sleep length is ideally 33ms, incorporating the
                             * length of time it took to call all the APIs above
                             * for maximum smoothness
                             */
-                            if (lSleepMillis >= 0 && lSleepMillis < 33)
+                            if (lSleepMillis >= 0 && lSleepMillis < Workspace.m_l33FPSSleepTime)
                             {
-                                lSleepMillis = 33 - lSleepMillis;
+                                lSleepMillis = Workspace.m_l33FPSSleepTime - lSleepMillis;
                             }
                             else
                             {

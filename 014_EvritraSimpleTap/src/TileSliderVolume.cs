@@ -89,7 +89,7 @@ namespace Evritra.SimpleTap
         public int getCurrentVolume()
         {
             // Returns 100 if the read fails or m_mv is null, so the slider then shows full volume.
-            int iVol = 100;
+            int iVol = iMaxVolume;
 
             try
             {
@@ -256,7 +256,7 @@ namespace Evritra.SimpleTap
             get
             {
                 // If the read throws, the default of 100 keeps the slider in range.
-                int iVol = 100;
+                int iVol = iMaxVolume;
 
                 try
                 {

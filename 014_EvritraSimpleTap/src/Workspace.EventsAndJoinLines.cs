@@ -438,27 +438,27 @@ namespace Evritra.SimpleTap {
                                     // leaves all coordinates at 0.
                                     switch (direction) {
                                         case DirectionType.Above:
-                                            m_Line.X1 = System.Windows.Controls.Canvas.GetLeft(t) + 10;  // padding
-                                            m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) + t.TileWidth - 10; // padding
-                                            m_Line.Y1 = m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) - 20;  // padding
+                                            m_Line.X1 = System.Windows.Controls.Canvas.GetLeft(t) + iJoinLineDeduction;  // padding
+                                            m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) + t.TileWidth - iJoinLineDeduction; // padding
+                                            m_Line.Y1 = m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) - iHalfSpaceBetweenTiles;  // padding
                                             break;
 
                                         case DirectionType.Below:
-                                            m_Line.X1 = System.Windows.Controls.Canvas.GetLeft(t) + 10;  // padding
-                                            m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) + t.TileWidth - 10; // padding
-                                            m_Line.Y1 = m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) + t.TileHeight + 20;  // padding
+                                            m_Line.X1 = System.Windows.Controls.Canvas.GetLeft(t) + iJoinLineDeduction;  // padding
+                                            m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) + t.TileWidth - iJoinLineDeduction; // padding
+                                            m_Line.Y1 = m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) + t.TileHeight + iHalfSpaceBetweenTiles;  // padding
                                             break;
 
                                         case DirectionType.Left:
-                                            m_Line.X1 = m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) - 20; // padding
-                                            m_Line.Y1 = System.Windows.Controls.Canvas.GetTop(t) + 10;  // padding
-                                            m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) + t.TileHeight - 10;  // padding
+                                            m_Line.X1 = m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) - iHalfSpaceBetweenTiles; // padding
+                                            m_Line.Y1 = System.Windows.Controls.Canvas.GetTop(t) + iJoinLineDeduction;  // padding
+                                            m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) + t.TileHeight - iJoinLineDeduction;  // padding
                                             break;
 
                                         case DirectionType.Right:
-                                            m_Line.X1 = m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) + t.TileWidth + 20;  // padding
-                                            m_Line.Y1 = System.Windows.Controls.Canvas.GetTop(t) + 10;  // padding
-                                            m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) + t.TileHeight - 10;  // padding
+                                            m_Line.X1 = m_Line.X2 = System.Windows.Controls.Canvas.GetLeft(t) + t.TileWidth + iHalfSpaceBetweenTiles;  // padding
+                                            m_Line.Y1 = System.Windows.Controls.Canvas.GetTop(t) + iJoinLineDeduction;  // padding
+                                            m_Line.Y2 = System.Windows.Controls.Canvas.GetTop(t) + t.TileHeight - iJoinLineDeduction;  // padding
                                             break;
                                     }
 

@@ -685,11 +685,11 @@ namespace Evritra.SimpleTap
                 // Scans row by row, left to right, on a 140 pitch starting at 1, testing a 100 x
                 // 100 box. Example with a width of 1000: x takes 1, 141, ... 841. 981 is not tried
                 // because it is not below 860.
-                for (int y = 1; y < SimpleTapStatus.CalcDesktopHeight() - 140; y += 140)
+                for (int y = 1; y < SimpleTapStatus.CalcDesktopHeight() - SimpleTapFuncs.iTileHeightWithSpacing; y += SimpleTapFuncs.iTileHeightWithSpacing)
                 {
-                    for (int x = 1; x < SimpleTapStatus.CalcDesktopWidth() - 140; x += 140)
+                    for (int x = 1; x < SimpleTapStatus.CalcDesktopWidth() - SimpleTapFuncs.iTileWidthWithSpacing; x += SimpleTapFuncs.iTileWidthWithSpacing)
                     {
-                        Rect r = new Rect(x, y, 100, 100);
+                        Rect r = new Rect(x, y, SimpleTapFuncs.iTileWidth, SimpleTapFuncs.iTileHeight);
 
                         if (false == doesRectOverlapAnyTile(r))
                         {

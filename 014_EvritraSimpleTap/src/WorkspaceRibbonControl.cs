@@ -1684,7 +1684,7 @@ namespace Evritra.SimpleTap
                 // centre is kept within 1 to NumberOfWorkspaces - 2 so a neighbour shows on each
                 // side. Example: centre 2 flicked right gives -1, clamped to 1. With 8 workspaces,
                 // centre 4 flicked left gives 7, clamped to 6.
-                CenteredWorkspace -= 3;
+                CenteredWorkspace -= iMaxVisibleWorkspacesOnZoomOut;
                 if(CenteredWorkspace < 1)
                 {
                     CenteredWorkspace = 1;
@@ -1692,7 +1692,7 @@ namespace Evritra.SimpleTap
             }
             else
             {
-                CenteredWorkspace += 3;
+                CenteredWorkspace += iMaxVisibleWorkspacesOnZoomOut;
                 if(CenteredWorkspace > SimpleTapStatus.NumberOfWorkspaces - 2)
                 {
                     CenteredWorkspace = SimpleTapStatus.NumberOfWorkspaces - 2;

@@ -1252,9 +1252,9 @@ namespace Evritra.SimpleTap
                                 long endTicks = DateTime.Now.Ticks;
                                 long sleepTime = (endTicks - lStartTicks) / TimeSpan.TicksPerMillisecond;
                                 long dwDelayTime;
-                                if (sleepTime >= 0 && sleepTime < 33)
+                                if (sleepTime >= 0 && sleepTime < Workspace.m_l33FPSSleepTime)
                                 {
-                                    dwDelayTime = 33 - sleepTime;
+                                    dwDelayTime = Workspace.m_l33FPSSleepTime - sleepTime;
                                 }
                                 else
                                 {

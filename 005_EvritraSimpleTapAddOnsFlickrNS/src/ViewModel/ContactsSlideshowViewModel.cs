@@ -71,7 +71,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
         /// <summary>
         /// SlideShowImageSize Current Image size of slideshow
         /// </summary>
-        private int slideShowImageSize = 475;
+        private int slideShowImageSize = FlickrVariables.SlideShowImageSize;
         /// <summary>
         /// Index of the photo shown next in the slideshow
         /// </summary>
@@ -540,7 +540,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 {
                     TimerClock = new System.Windows.Threading.DispatcherTimer();
                     // Each photo stays on screen for 4 seconds.
-                    TimerClock.Interval = new TimeSpan(0, 0, 4); //Time Handling
+                    TimerClock.Interval = new TimeSpan(0, 0, FlickrVariables.SlideshowSeconds); //Time Handling
                     // Enabling the timer before the Tick handler is attached is fine, because the
                     // first tick cannot come before the 4 seconds have passed.
                     TimerClock.IsEnabled = true;

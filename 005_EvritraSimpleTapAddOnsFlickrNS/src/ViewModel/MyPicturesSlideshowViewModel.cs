@@ -61,7 +61,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
         private RelayCommand m_PauseSlideShowCommand;
         private DispatcherTimer TimerClock;
         private int setindex;
-        private int slideShowImageSize = 475;
+        private int slideShowImageSize = FlickrVariables.SlideShowImageSize;
         private BackgroundWorker worker;
         public string SourcePath
         {
@@ -520,7 +520,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
 
                     TimerClock = new DispatcherTimer();
                     // Four seconds between pictures.
-                    TimerClock.Interval = new TimeSpan(0, 0, 4);
+                    TimerClock.Interval = new TimeSpan(0, 0, FlickrVariables.SlideshowSeconds);
                     TimerClock.IsEnabled = true;
                     TimerClock.Tick += TimerClock_Tick; 
                 }

@@ -45,7 +45,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
         /// Pixel size of the photo in the right panel. No setter is shown, so bindings always read
         /// 475.
         /// </summary>
-        private int slideShowImageSize = 475; //Set default image size of the right panel flickr image
+        private int slideShowImageSize = FlickrVariables.SlideShowImageSize; //Set default image size of the right panel flickr image
 
         /// <summary>
         /// Index of the next photo the timer tick will show, not the one on screen. It runs from 0
@@ -531,7 +531,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 {
                     TimerClock = new DispatcherTimer();
                     // A photo advances every four seconds.
-                    TimerClock.Interval = new TimeSpan(0, 0, 4);
+                    TimerClock.Interval = new TimeSpan(0, 0, FlickrVariables.SlideshowSeconds);
                     TimerClock.IsEnabled = true;
                     TimerClock.Tick += new EventHandler(TimerClock_Tick);
                 }

@@ -801,7 +801,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 // The limit is 2097152 bytes, which is 2 × 1024 × 1024, or 2 MB. An image of
                 // exactly 2097152 bytes still passes. A null array throws, and the exception is
                 // caught, logged and leaves flag true.
-                if (imagesize.Length > 2097152)
+                if (imagesize.Length > FlickrVariables.UploadImageSize)
                 {
                     // The size message is written to both ImageError and SizeErrorText so that
                     // either bound label can show it.

@@ -176,7 +176,7 @@ namespace Evritra.SimpleTapAddOns.MessageCenterPlusNS.ViewModel
                 {
                     // first check for width of Desktop screen
 
-                    if (primaryScreenWidth > 1400)
+                    if (primaryScreenWidth > MainscreenWidth)
                     {
                         UserControlHeight = 510;
                         UserControlWidth = 535;

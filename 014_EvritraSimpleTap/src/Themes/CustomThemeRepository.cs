@@ -84,7 +84,7 @@ namespace Evritra.SimpleTap.Themes
                 else
                 {
                     _maximumLimit = iDefaultMaximumLimit;
-                    CLog.writeWarning("MaxCustomThemes not found in registry, using default value 6", TilesLogInfo.methodName());
+                    CLog.writeWarning("MaxCustomThemes not found in registry, using default value " + iDefaultMaximumLimit, TilesLogInfo.methodName());
                 }
             }
             return _maximumLimit;
