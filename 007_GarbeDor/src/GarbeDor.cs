@@ -82,35 +82,29 @@ namespace GarbeDor {
         public override object setUserPreference(PolicySetting policySetting, string policyValue) {
             object return_value = null;
             string fullKey = this.getActualPathForLocation(PolicyLocation.UserPreference) + this.BaseKey + policySetting.SubKey;
-            // Despite the name this holds the value to write; the value name comes from
-            // policySetting.
-            string valueName = policyValue;
             // Returns the reader's bool boxed as object.
-            return_value = this.Locator.SetRegistryValue(fullKey, valueName, policySetting);
+            return_value = this.Locator.SetRegistryValue(fullKey, policyValue, policySetting);
             return return_value;
         }
 
         public override object setMachinePreference(PolicySetting policySetting, string policyValue) {
             object return_value = null;
             string fullKey = this.getActualPathForLocation(PolicyLocation.MachinePreference) + this.BaseKey + policySetting.SubKey;
-            string valueName = policyValue;
-            return_value = this.Locator.SetRegistryValue(fullKey, valueName, policySetting);
+            return_value = this.Locator.SetRegistryValue(fullKey, policyValue, policySetting);
             return return_value;
         }
 
         public override object setUserPolicy(PolicySetting policySetting, string policyValue) {
             object return_value = null;
             string fullKey = this.getActualPathForLocation(PolicyLocation.UserPolicy) + this.BaseKey + policySetting.SubKey;
-            string valueName = policyValue;
-            return_value = this.Locator.SetRegistryValue(fullKey, valueName, policySetting);
+            return_value = this.Locator.SetRegistryValue(fullKey, policyValue, policySetting);
             return return_value;
         }
 
         public override object setMachinePolicy(PolicySetting policySetting, string policyValue) {
             object return_value = null;
             string fullKey = this.getActualPathForLocation(PolicyLocation.MachinePolicy) + this.BaseKey + policySetting.SubKey;
-            string valueName = policyValue;
-            return_value = this.Locator.SetRegistryValue(fullKey, valueName, policySetting);
+            return_value = this.Locator.SetRegistryValue(fullKey, policyValue, policySetting);
             return return_value;
         }
 

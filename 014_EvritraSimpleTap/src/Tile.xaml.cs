@@ -3202,7 +3202,7 @@ namespace Evritra.SimpleTap
 			// Returns true when the tile should launch. Most tiles launch and close the container
 			// on one click, while label, image and whiteboard tiles need two clicks and light one
 			// circle per click.
-			bool bTheEverFamousBool = false;
+			bool bLaunch = false;
 			try
 			{
 				if ( null != this.TileInfo )
@@ -3212,7 +3212,7 @@ namespace Evritra.SimpleTap
 						( SpecialLauncherTile.Whiteboard != this.TileInfo.SpecialLauncherType ) )
 					{
 						bCloseContainer = true;
-						bTheEverFamousBool = true;
+						bLaunch = true;
 					}
 					else
 					{
@@ -3234,7 +3234,7 @@ namespace Evritra.SimpleTap
 							// it only launches when one is set.
 							if ( !String.IsNullOrEmpty( this.TileInfo.Assembly ) )
 							{
-								bTheEverFamousBool = true;
+								bLaunch = true;
 							}
 						}
 						else
@@ -3255,7 +3255,7 @@ namespace Evritra.SimpleTap
 			{
 				CLog.writeException( "Unhandled exception", TilesLogInfo.methodName(), ex );				
 			}
-			return bTheEverFamousBool;
+			return bLaunch;
 		}
 		#endregion doClickStuff
 

@@ -226,10 +226,10 @@ namespace Evritra.SimpleTap
                 < SimpleTapStatus.CalcDesktopWidth()/2;
             DockAlignment iconSubMenuAlignment = isInLeft
                 ? DockAlignment.BottomRight : DockAlignment.BottomLeft;
-            Point p = Posititioning.PositionOutside(
+            Point p = Positioning.PositionOutside(
                 subMenu, this, SimpleTapStatus.ActiveWorkspace.mycanvas, iconSubMenuAlignment);
             // The outside position can run past the canvas edge, so it is clamped back inside.
-            p = Posititioning.ForceInBounds(subMenu, SimpleTapStatus.ActiveWorkspace.mycanvas, p);
+            p = Positioning.ForceInBounds(subMenu, SimpleTapStatus.ActiveWorkspace.mycanvas, p);
 
             //Set the position
             Canvas.SetLeft(subMenu, p.X);

@@ -60,7 +60,7 @@ namespace Evritra.SimpleTap
         /// <summary>
         /// thickness of the 'new tile' border when moving a tile over a tile.
         /// </summary>
-        public const double VisibleBorderThinkness = 1;
+        public const double VisibleBorderThickness = 1;
 
         private const int iMaximumTileCreateTimeInMs = 50;
 
@@ -552,12 +552,12 @@ namespace Evritra.SimpleTap
                 // right of it.
                 bool pisat = ActiveTile.CurrentPoint.X + (ActiveTile.ActualWidth / 2) < (SimpleTapStatus.CalcDesktopWidth() / 2);
                 DockAlignment alignment = (pisat ? DockAlignment.LeftCenter : DockAlignment.RightCenter);
-                Point pos = Posititioning.PositionOutside(TileContextMenu, ActiveTile.gridTile, SimpleTapStatus.ActiveWorkspace.mycanvas, alignment);
+                Point pos = Positioning.PositionOutside(TileContextMenu, ActiveTile.gridTile, SimpleTapStatus.ActiveWorkspace.mycanvas, alignment);
 
                
                 // The position is clamped to the canvas after docking, so tiles near an edge keep
                 // the menu on screen.
-                pos = Posititioning.ForceInBounds(TileContextMenu, SimpleTapStatus.ActiveWorkspace.mycanvas, pos);
+                pos = Positioning.ForceInBounds(TileContextMenu, SimpleTapStatus.ActiveWorkspace.mycanvas, pos);
 
                 Canvas.SetLeft(TileContextMenu, pos.X);
                 Canvas.SetTop(TileContextMenu, pos.Y);

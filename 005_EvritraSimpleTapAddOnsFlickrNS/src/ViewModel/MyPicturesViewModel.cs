@@ -167,8 +167,8 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                     // model name, which is how sibling panels are found here.
                     if (PanelList.ElementAt(1) != null)
                     {
-                        var temp1 = (from temp in PanelList select temp).ElementAt(1);
-                        ObservableCollection<CustomCollection> objectPanelList = (ObservableCollection<CustomCollection>)temp1;
+                        var panelCollection = (from temp in PanelList select temp).ElementAt(1);
+                        ObservableCollection<CustomCollection> objectPanelList = (ObservableCollection<CustomCollection>)panelCollection;
                         AggregateTileBaseViewModel goToViewModel = (from temp in objectPanelList.Where(temp => temp.Key.ToString() == "MyPictureEnlargeViewModel") select temp.Value).FirstOrDefault();
                         MyPictureEnlargeViewModel rightclickPanelViewModel;
                         Type dynamicType = goToViewModel.GetType();
@@ -178,7 +178,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         // InitialiseRightSideView is called by reflection, so renaming it on the
                         // target view model breaks this call at run time.
                         dynamicType.GetMethod("InitialiseRightSideView").Invoke(goToViewModel, null);
-                        temp1 = null;
+                        panelCollection = null;
                         objectPanelList = null;
                         goToViewModel = null;
                     }
@@ -204,9 +204,9 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
             {
                 if (PanelList.ElementAt(1) != null)
                 {
-                    var temp1 = (from temp in PanelList select temp).ElementAt(1);
+                    var panelCollection = (from temp in PanelList select temp).ElementAt(1);
                     ObservableCollection<CustomCollection> objectPanelList =
-                        (ObservableCollection<CustomCollection>)temp1;
+                        (ObservableCollection<CustomCollection>)panelCollection;
                     AggregateTileBaseViewModel goToViewModel =
                         (from temp in objectPanelList.Where(temp => temp.Key.ToString() == "MyPicturesSlideshowViewModel")
                          select temp.Value).FirstOrDefault();
@@ -226,7 +226,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                     // matches that screen alone.
                     int screenWidth = SystemInformation.PrimaryMonitorSize.Width;
                     leftclickPanelViewModel.SetRectangleWidth(screenWidth, false);
-                    temp1 = null;
+                    panelCollection = null;
                     goToViewModel = null;
                 }
             }
@@ -405,9 +405,9 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 {
                     if (PanelList.ElementAt(1) != null)
                     {
-                        var temp1 = (from temp in PanelList select temp).ElementAt(1);
+                        var panelCollection = (from temp in PanelList select temp).ElementAt(1);
                         ObservableCollection<CustomCollection> objectPanelList =
-                            (ObservableCollection<CustomCollection>)temp1;
+                            (ObservableCollection<CustomCollection>)panelCollection;
 
                         //will set flickr view here, so that if user has changed the pane then also he can see the progress bar
                         FlickrViewModel goToViewModel =
@@ -436,7 +436,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                             }
                             goToViewModel.MakeProgressBarVisibile(isvisible);
                         }
-                        temp1 = null;
+                        panelCollection = null;
                         goToViewModel = null;
                     }
                 }

@@ -45,7 +45,7 @@ namespace Evritra.SimpleTapAddOns.MessageCenterPlusNS.ViewModel
         private const string StrMCPKey = "MCPKey";
 
         //Font sizes
-        private const int MainscreenWidth = 1400;
+        private const int WideScreenThresholdWidth = 1400;
         private const float MainScreenfontSize = 11f;
         private const int MainScreenWidth = 510;
         private const int MainScreenHeight = 355;
@@ -176,7 +176,7 @@ namespace Evritra.SimpleTapAddOns.MessageCenterPlusNS.ViewModel
                 {
                     // first check for width of Desktop screen
 
-                    if (primaryScreenWidth > MainscreenWidth)
+                    if (primaryScreenWidth > WideScreenThresholdWidth)
                     {
                         UserControlHeight = 510;
                         UserControlWidth = 535;
@@ -680,7 +680,7 @@ namespace Evritra.SimpleTapAddOns.MessageCenterPlusNS.ViewModel
                     float fontSize;
                     // Screens wider than 1400 px get the larger viewer, grid and font. Everything
                     // else, including a width of exactly 1400, uses the alternate sizes.
-                    if (primaryScreenWidth > MainscreenWidth)
+                    if (primaryScreenWidth > WideScreenThresholdWidth)
                     {
                                 fontSize = MainScreenfontSize;
                                 msgViewer.Size = new System.Drawing.Size(MainScreenWidth, MainScreenHeight);

@@ -91,12 +91,12 @@ namespace Evritra.SimpleTap.Controls {
 
             switch (side) {
                 case Dock.Left:
-                    point = Posititioning.PositionOutside(this, element, _parentCanvas, DockAlignment.LeftMiddle);
+                    point = Positioning.PositionOutside(this, element, _parentCanvas, DockAlignment.LeftMiddle);
                     break;
                 case Dock.Top:
                 case Dock.Right:
                 default:
-                    point = Posititioning.PositionOutside(this, element, _parentCanvas, DockAlignment.RightMiddle);
+                    point = Positioning.PositionOutside(this, element, _parentCanvas, DockAlignment.RightMiddle);
                     break;
             }
 

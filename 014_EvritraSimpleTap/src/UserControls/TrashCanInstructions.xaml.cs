@@ -145,21 +145,21 @@ namespace Evritra.SimpleTap.UserControls
                 switch (_dockRelation)
                 {
                     case System.Windows.Controls.Dock.Left:
-                        point = Posititioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.LeftMiddle);
+                        point = Positioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.LeftMiddle);
                         // Moves the bubble up so its pointer, not its top edge, lines up with the
                         // item's middle.
                         point.Y -= BOX_PEAK_FROM_MIDDLE;
                         break;
                     case System.Windows.Controls.Dock.Top:
-                        point = Posititioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.TopCenter);
+                        point = Positioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.TopCenter);
                         point.X -= BOX_PEAK_FROM_CENTER;
                         break;
                     case System.Windows.Controls.Dock.Right:
-                        point = Posititioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.RightMiddle);
+                        point = Positioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.RightMiddle);
                         point.Y -= BOX_PEAK_FROM_MIDDLE;
                         break;
                     default:
-                        point = Posititioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.BottomCenter);
+                        point = Positioning.PositionOutside(this, dockItem, _parentCanvas, DockAlignment.BottomCenter);
                         point.X -= BOX_PEAK_FROM_CENTER;
                         break;
                 }

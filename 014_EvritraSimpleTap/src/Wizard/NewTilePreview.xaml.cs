@@ -65,7 +65,7 @@ namespace Evritra.SimpleTap.Wizard
                 public void ControlLoaded(object sender, EventArgs e) {
                   TileColor = "Black";
                   // The color selector is centered inside ColorHolder by means of Canvas offsets.
-                  System.Windows.Point colsPos = Posititioning.MiddleCenter(_colorSelector, ColorHolder, ColorHolder);                  
+                  System.Windows.Point colsPos = Positioning.MiddleCenter(_colorSelector, ColorHolder, ColorHolder);                  
                   Canvas.SetTop(_colorSelector, colsPos.Y);
                   Canvas.SetLeft(_colorSelector, colsPos.X);
                 }

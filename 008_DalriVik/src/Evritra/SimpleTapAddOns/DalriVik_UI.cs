@@ -57,7 +57,7 @@ namespace Evritra.SimpleTapAddOns
         IMediaSource obj;
 
         DalriVikViewModel objDalriVikViewModel = new DalriVikViewModel();
-        CultureInformation objEvritraMusic = new CultureInformation();
+        CultureInformation cultureInformation = new CultureInformation();
 
         #region Medial Library & Data
 
@@ -172,7 +172,7 @@ namespace Evritra.SimpleTapAddOns
 
 
                 maxButtonImage1.Source = MaxAct;
-                maxButtonImage1.ToolTip = objEvritraMusic.RetrieveCultureInfo("maxButton");
+                maxButtonImage1.ToolTip = cultureInformation.RetrieveCultureInfo("maxButton");
                 galleryButtonImage.Source = ListAct;
 
                 this.MouseDown += window_MouseDown;
@@ -1578,7 +1578,7 @@ namespace Evritra.SimpleTapAddOns
 
             private void libraryButton_Click(object sender, RoutedEventArgs e)
             {
-                ShellLibrary.ShowManageLibraryUI(KnownFolders.VideosLibrary, IntPtr.Zero, objEvritraMusic.RetrieveCultureInfo("WindowTitle"), objEvritraMusic.RetrieveCultureInfo("WindowMessage"), false);
+                ShellLibrary.ShowManageLibraryUI(KnownFolders.VideosLibrary, IntPtr.Zero, cultureInformation.RetrieveCultureInfo("WindowTitle"), cultureInformation.RetrieveCultureInfo("WindowMessage"), false);
 
                 sendSourceActiveRequest();
                 SetMusicPlayerVisibility();
@@ -1774,12 +1774,12 @@ namespace Evritra.SimpleTapAddOns
                         if (textblock != null && playlist != null)
                         {
                             string name = playlist.Name;
-                            IWMPPlaylist exEDwmp = playlist.Data as IWMPPlaylist;
+                            IWMPPlaylist wmpPlaylist = playlist.Data as IWMPPlaylist;
 
                             // A playlist with no library object is created in the library under
                             // the typed name, but only when full media access is granted;
                             // otherwise only the displayed name changes.
-                            if (exEDwmp == null)
+                            if (wmpPlaylist == null)
                             {
                                 /* Create playlist in library. */
                                 name = box.Text;
@@ -1791,7 +1791,7 @@ namespace Evritra.SimpleTapAddOns
                             }
                             else
                             {
-                                name = renameAudioPlaylist(exEDwmp, box.Text);
+                                name = renameAudioPlaylist(wmpPlaylist, box.Text);
                             }
                             playlist.Name = textblock.Text = name;
 

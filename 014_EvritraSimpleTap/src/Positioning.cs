@@ -10,7 +10,7 @@ namespace Evritra.SimpleTap
     ///     Foundation is the undergirding baseline for relative/docking positioning
     ///     Container is the overall canvas/window dimensions
     /// </summary>
-    public static class Posititioning
+    public static class Positioning
     {
         /// <summary>
         /// Position Outside takes an element, and uses the relative dimensions of the foundation within
