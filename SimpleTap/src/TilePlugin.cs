@@ -940,7 +940,7 @@ namespace Evritra.SimpleTap
                                 }
                             }
 
-                            double inalt;
+                            double topAbove;
 
                             // Nudge up
                             if (top < rectParent.Top)
@@ -964,10 +964,10 @@ namespace Evritra.SimpleTap
                                     Position.SouthCenter == Position || Position.Bottom == Position ||
                                     Position.SouthWest == Position || Position.BottomLeft == Position)
                                 {
-                                    inalt = rectTile.Top - height - containerPadding;
-                                    if (inalt > 0)
+                                    topAbove = rectTile.Top - height - containerPadding;
+                                    if (topAbove > 0)
                                     {
-                                        top = inalt;
+                                        top = topAbove;
                                     }
                                 }
                                 else

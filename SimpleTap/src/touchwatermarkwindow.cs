@@ -1262,7 +1262,7 @@ namespace Evritra.SimpleTap
                                 }
                                 int rc = WaitHandle.WaitAny(m_waitHandles, (int)dwDelayTime); //mimics the delay in the while loop
                                 //if we get not event back, then WaitAny returns WaitHandle.WaitTimeout
-                                if (258 == rc) //258 = WaitHandle.WaitTimeout
+                                if (WaitHandle.WaitTimeout == rc)
                                 {
                                     continue;
                                 }

@@ -530,15 +530,15 @@ namespace Evritra.SimpleTapAddOns
 
                         rBitmap.Render(dVisual);
                         // Example: for vName "C:\Videos\Trip.wmv", position is the last backslash,
-                        // stattstr is "Trip.wmv" and the file becomes "Trip.jpg" in the DalriVik
+                        // videoFileName is "Trip.wmv" and the file becomes "Trip.jpg" in the DalriVik
                         // folder under roaming application data, the same name SavePicture looks
                         // for on later loads.
                         int position = vName.LastIndexOf(@"\");
-                        string stattstr = vName.Substring(position + 1, vName.Length - position - 1);
-                        string[] namearry = stattstr.Split('.');
+                        string videoFileName = vName.Substring(position + 1, vName.Length - position - 1);
+                        string[] namearry = videoFileName.Split('.');
                         string fileName = namearry[0] + ".jpg";
-                        string cptpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Evritra\\SimpleTap\\DalriVik";
-                        fileName = Path.Combine(cptpath, fileName);
+                        string folderName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Evritra\\SimpleTap\\DalriVik";
+                        fileName = Path.Combine(folderName, fileName);
                         FileStream newFile = new FileStream(fileName, System.IO.FileMode.OpenOrCreate);
                         JpegBitmapEncoder encoder = new JpegBitmapEncoder();
 
@@ -571,10 +571,10 @@ namespace Evritra.SimpleTapAddOns
             {             
 
                 int position = m.getItemInfo("SourceURl").LastIndexOf(@"\");
-                string stattstr = m.getItemInfo("SourceURl").Substring(position + 1, m.getItemInfo("SourceURl").Length - position - 1);
+                string videoFileName = m.getItemInfo("SourceURl").Substring(position + 1, m.getItemInfo("SourceURl").Length - position - 1);
                 // Only the text before the first dot is kept, so "Trip.2010.wmv" gives "Trip" and
                 // videos whose names agree up to the first dot share one thumbnail file.
-                string[] namearry = stattstr.Split('.');
+                string[] namearry = videoFileName.Split('.');
                 string folderName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Evritra\\SimpleTap\\DalriVik";
 
                 if (!System.IO.Directory.Exists(folderName))
