@@ -40,7 +40,7 @@ namespace Evritra.SimpleTap
         /// Both timings are in milliseconds. Registry values replace them in
         /// ReadTimingsFromRegistry and stay in place for later runs on the same instance.
         /// </summary>
-        private int TimeToReachMaximimSize = 200;
+        private int TimeToReachMaximumSize = 200;
         private int TimeToReturnToNormal = 75;
         #endregion
         #region Events
@@ -224,7 +224,7 @@ namespace Evritra.SimpleTap
                 // placeholder. A missing value therefore keeps the current timing.
                 if (RegistryFuncs.getRegistryInt(Registry.CurrentUser, "Software\\Evritra\\SimpleTap", "TimeToGrowTile", ref timeGrow) && timeGrow != -1)
                 {
-                    TimeToReachMaximimSize = timeGrow;
+                    TimeToReachMaximumSize = timeGrow;
                 }
 
                 if (RegistryFuncs.getRegistryInt(Registry.CurrentUser, "Software\\Evritra\\SimpleTap", "TimeToShrinkTile", ref timeShrink) && timeShrink != -1)
@@ -340,7 +340,7 @@ namespace Evritra.SimpleTap
         /// <summary>
         /// Add animation props to the element
         /// </summary>
-        private bool AddingHidingProperitesToElement(AnimationItem animationItem)
+        private bool AddingHidingPropertiesToElement(AnimationItem animationItem)
         {
             // return value
             var returnValue = false;
@@ -417,7 +417,7 @@ namespace Evritra.SimpleTap
             return returnValue;
         }
 
-        private bool AddingShowingProperitesToElement(AnimationItem animationItem)
+        private bool AddingShowingPropertiesToElement(AnimationItem animationItem)
         {
             // return value
             var returnValue = false;
@@ -428,12 +428,12 @@ namespace Evritra.SimpleTap
                 if (animationItem.Element != null)
                 {
                     // create a double animation timeline for the growth (X and Y coordinates)
-                    var animationX = CreateAnimationObject(animationItem.Delay, TimeToReachMaximimSize, StartSize, MaximumSize);
-                    var animationY = CreateAnimationObject(animationItem.Delay, TimeToReachMaximimSize, StartSize, MaximumSize);
+                    var animationX = CreateAnimationObject(animationItem.Delay, TimeToReachMaximumSize, StartSize, MaximumSize);
+                    var animationY = CreateAnimationObject(animationItem.Delay, TimeToReachMaximumSize, StartSize, MaximumSize);
 
                     // create a double animation timeline for the shrinking phase (X and Y coordinates)
-                    var animationXC = CreateAnimationObject(TimeToReachMaximimSize + animationItem.Delay, TimeToReturnToNormal, MaximumSize, FinalSize);
-                    var animationYC = CreateAnimationObject(TimeToReachMaximimSize + animationItem.Delay, TimeToReturnToNormal, MaximumSize, FinalSize);
+                    var animationXC = CreateAnimationObject(TimeToReachMaximumSize + animationItem.Delay, TimeToReturnToNormal, MaximumSize, FinalSize);
+                    var animationYC = CreateAnimationObject(TimeToReachMaximumSize + animationItem.Delay, TimeToReturnToNormal, MaximumSize, FinalSize);
 
                     // if animation item was allocated
                     if ((animationX != null) && (animationY != null) && (animationXC != null) && (animationYC != null))
@@ -505,11 +505,11 @@ namespace Evritra.SimpleTap
                 // fails without starting.
                 if (m_TileAnimationMode == TileAnimationMode.Showing)
                 {
-                    returnValue = AddingShowingProperitesToElement(animationItem);
+                    returnValue = AddingShowingPropertiesToElement(animationItem);
                 }
                 else if (m_TileAnimationMode == TileAnimationMode.Hiding)
                 {
-                    returnValue = AddingHidingProperitesToElement(animationItem);
+                    returnValue = AddingHidingPropertiesToElement(animationItem);
                 }
             }
             catch (Exception ex)

@@ -804,16 +804,16 @@ namespace Evritra.SimpleTap {
         /// skipped. If several entries match, the last one wins. Tiles then move to their defaults
         /// even when nothing matched; false only when the list or array is null.
         /// </summary>
-        public bool setTilePositions(ArrayList userDefindedPostions)
+        public bool setTilePositions(ArrayList userDefinedPositions)
         {
             bool bRetVal = false;
-            if (userDefindedPostions != null && m_TileArray != null)
+            if (userDefinedPositions != null && m_TileArray != null)
             {
                 foreach (Tile t in m_TileArray)
                 {
                     if (t != null)
                     {
-                        foreach (TileInfo untiInfo in userDefindedPostions)
+                        foreach (TileInfo untiInfo in userDefinedPositions)
                         {
                             if (untiInfo != null && !string.IsNullOrEmpty(untiInfo.Company) && !string.IsNullOrEmpty(untiInfo.TileName)
                                 && untiInfo.Company.Equals(t.TileInfo.Company, StringComparison.OrdinalIgnoreCase)

@@ -1645,7 +1645,7 @@ namespace Evritra.SimpleTap
         /// of the width per workspace. Example: 6 workspaces, width 1200 and centre 4 give -(2 ×
         /// 1200 + 3 × 400) = -3600.
         /// </summary>
-        private double CalcuateZoomedOutMargin()
+        private double CalculateZoomedOutMargin()
         {
             double dReturn;
             double width;
@@ -1699,7 +1699,7 @@ namespace Evritra.SimpleTap
                 }
             }
 
-            newMargin.Left = CalcuateZoomedOutMargin();
+            newMargin.Left = CalculateZoomedOutMargin();
 
             m_FlickWorkspaceAnimation = new ThicknessAnimation(newMargin, new Duration(TimeSpan.FromMilliseconds(FlickTime)));
             m_FlickWorkspaceAnimation.Completed += Flick_Completed;
@@ -2048,9 +2048,9 @@ namespace Evritra.SimpleTap
                         && (SimpleTapStatus.SimpleTapDesktop.Workspaces.Count > 1))
                     {
                         ToolbarGuide toolbarGuideMessageInstance = new ToolbarGuide(SimpleTapStatus.ActiveCanvas);
-                        Point bestPostionSideTarget = toolbarGuideMessageInstance.GetBestPosition();
-                        Canvas.SetLeft(toolbarGuideMessageInstance, bestPostionSideTarget.X);
-                        Canvas.SetTop(toolbarGuideMessageInstance, bestPostionSideTarget.Y);
+                        Point bestPositionSideTarget = toolbarGuideMessageInstance.GetBestPosition();
+                        Canvas.SetLeft(toolbarGuideMessageInstance, bestPositionSideTarget.X);
+                        Canvas.SetTop(toolbarGuideMessageInstance, bestPositionSideTarget.Y);
                         toolbarGuideMessageInstance.AnimateOpen();
                     }
                     else

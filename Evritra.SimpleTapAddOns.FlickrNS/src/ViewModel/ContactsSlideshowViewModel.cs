@@ -196,13 +196,13 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                 ObservableCollection<CustomCollection> newcol = (ObservableCollection<CustomCollection>)slideshowView.ElementAt(1);
                 // FirstOrDefault gives null when no "ContactsViewModel" entry exists. The next
                 // line then throws NullReferenceException, and the callers catch and log it.
-                ContactsViewModel viewMOdel = (ContactsViewModel)(from temp in newcol where temp.Key.ToString() == "ContactsViewModel" select temp.Value).FirstOrDefault();
+                ContactsViewModel contactsViewModel = (ContactsViewModel)(from temp in newcol where temp.Key.ToString() == "ContactsViewModel" select temp.Value).FirstOrDefault();
                 // From here on, the field points to the contacts view model's own
                 // PhotostreamCollection1 rather than to a copy. Every read fetches it again
                 // through PanelList.
-                contactsCollection = viewMOdel.PhotostreamCollection1;
+                contactsCollection = contactsViewModel.PhotostreamCollection1;
                 slideshowView = null;
-                viewMOdel = null;
+                contactsViewModel = null;
                 newcol = null;
                 return contactsCollection;
             }

@@ -357,7 +357,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
             {
                 if (PanelList != null)
                 {
-                    int fullScreenWidht = SystemInformation.PrimaryMonitorSize.Width;
+                    int fullScreenWidth = SystemInformation.PrimaryMonitorSize.Width;
                     // 70 pixels are taken off the monitor height. With the further 20 subtracted
                     // below, a 1080 height gives a container height of 990.
                     int fullScreenHeight = SystemInformation.PrimaryMonitorSize.Height-70;
@@ -380,7 +380,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         OnPropertyChanged("IsExpanded");
                     }
 
-                    if (screenWidth == (fullScreenWidht - 400))
+                    if (screenWidth == (fullScreenWidth - 400))
                     {
                         // Values are written both to the aggregate and to this entry. When they
                         // are different objects, both must stay in step.
@@ -393,7 +393,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         flickrViewModel.UserWrapWidth = screenWidth - 80;
                        
                     }
-                    else if (screenWidth == (fullScreenWidht - 80))
+                    else if (screenWidth == (fullScreenWidth - 80))
                     {
                         flickrViewModel.m_AggregateTileViewModel.RightRectangleWidth = screenWidth + 22;
                         flickrViewModel.m_AggregateTileViewModel.UserControlWidth = screenWidth - 40;
@@ -404,7 +404,7 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
                         flickrViewModel.UserWrapWidth = screenWidth - 80;
                       
                     }
-                    else if (screenWidth == (fullScreenWidht))
+                    else if (screenWidth == (fullScreenWidth))
                     {
                         flickrViewModel.m_AggregateTileViewModel.RightRectangleWidth = screenWidth - 58;
                         flickrViewModel.m_AggregateTileViewModel.UserControlWidth = screenWidth-120;
