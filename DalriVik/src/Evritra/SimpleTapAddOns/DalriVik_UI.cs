@@ -57,7 +57,6 @@ namespace Evritra.SimpleTapAddOns
         IMediaSource obj;
 
         DalriVikViewModel objDalriVikViewModel = new DalriVikViewModel();
-        CultureInformation cultureInformation = new CultureInformation();
 
         #region Medial Library & Data
 
@@ -172,7 +171,7 @@ namespace Evritra.SimpleTapAddOns
 
 
                 maxButtonImage1.Source = MaxAct;
-                maxButtonImage1.ToolTip = cultureInformation.RetrieveCultureInfo("maxButton");
+                maxButtonImage1.ToolTip = objCultureInfo.RetrieveCultureInfo("maxButton");
                 galleryButtonImage.Source = ListAct;
 
                 this.MouseDown += window_MouseDown;
@@ -1578,7 +1577,7 @@ namespace Evritra.SimpleTapAddOns
 
             private void libraryButton_Click(object sender, RoutedEventArgs e)
             {
-                ShellLibrary.ShowManageLibraryUI(KnownFolders.VideosLibrary, IntPtr.Zero, cultureInformation.RetrieveCultureInfo("WindowTitle"), cultureInformation.RetrieveCultureInfo("WindowMessage"), false);
+                ShellLibrary.ShowManageLibraryUI(KnownFolders.VideosLibrary, IntPtr.Zero, objCultureInfo.RetrieveCultureInfo("WindowTitle"), objCultureInfo.RetrieveCultureInfo("WindowMessage"), false);
 
                 sendSourceActiveRequest();
                 SetMusicPlayerVisibility();
