@@ -251,9 +251,10 @@ namespace ObviTro.SimpleTapAddOns
 						{
 							// Children of an unknown element are skipped without changing the
 							// level. Skipping ends at the end tag with the same name at the
-							// recorded level; a self-closing unknown element has none to skip.
+							// recorded reader depth, so a nested element of the same name does not
+							// end it; a self-closing unknown element has none to skip.
 							m_UnknownElement = reader.Name;
-							m_UnknownElementLevel = m_ElementLevel;
+							m_UnknownElementLevel = reader.Depth;
 						}
 						break;
 					case XmlNodeType.Text:
@@ -308,7 +309,7 @@ namespace ObviTro.SimpleTapAddOns
 						if (m_UnknownElement != null)
 						{
 							// leaving the unknown element again?
-							if (reader.Name == m_UnknownElement && m_ElementLevel == m_UnknownElementLevel)
+							if (reader.Name == m_UnknownElement && reader.Depth == m_UnknownElementLevel)
 							{
 								m_UnknownElement = null;
 								m_UnknownElementLevel = -1;

@@ -34,7 +34,7 @@ namespace SimpleTap.Tests
         public void ParsesNestedDictionariesRepeatedElementsAttributesAndSelfClosingElements()
         {
             var data = Parse("<results kind=\"shop\"><product id=\"a\"><flag/><name>Lamp</name><other/><price> 9.50</price></product>"
-                + "<product id=\"b\"><name>Desk<![CDATA[ & chair]]></name><unknown><name>x</name></unknown></product><pages>3</pages></results>");
+                + "<product id=\"b\"><name>Desk<![CDATA[ & chair]]></name><unknown><name>x</name></unknown><extra><extra>y</extra><name>z</name></extra></product><pages>3</pages></results>");
 
             var results = GeneralParser.GetElement(data, "results");
             Assert.Equal("shop", ((Dictionary<string, object>)results[GeneralParser.PARSE_ATTR_TAG])["kind"]);
