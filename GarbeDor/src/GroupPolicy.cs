@@ -34,34 +34,32 @@ namespace GarbeDor {
                         // Convert.ToBoolean accepts only "True" or "False", ignoring case; other
                         // text throws and is logged.
                         Registry.SetValue(key, policySetting.ValueName, Convert.ToBoolean(value), RegistryValueKind.DWord);
+                        returnValue = true;
                     }
                     catch (Exception nullException) {
                         CLog.writeException("Null Exception", "Sets DWORD", nullException, 0, null, null);
                     }
-                    // Set to true even when the write threw, so true means only that the Type was
-                    // known.
-                    returnValue = true;
                     break;
                 case SettingType.IntSetting:
                     try {
                         Registry.SetValue(key, policySetting.ValueName, Convert.ToInt32(value), RegistryValueKind.DWord);
+                        returnValue = true;
                     }
                     catch (Exception nullException) {
                         CLog.writeException("Null Exception", "Sets int as DWORD", nullException, 0, null, null);
                     }
-                    returnValue = true;
                     break;
                 case SettingType.StringSetting:
                     try {
                         Registry.SetValue(key, policySetting.ValueName.ToString(), value, RegistryValueKind.String);
+                        returnValue = true;
                     }
                     catch (Exception nullException) {
                         CLog.writeException("Null Exception", "Sets String", nullException, 0, null, null);
                     }
-                    returnValue = true;
                     break;
             }
-            // False only for a Type outside the three cases.
+            // False when the write fails or the Type is outside the three cases.
             return returnValue;
         }
     }

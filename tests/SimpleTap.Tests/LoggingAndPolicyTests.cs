@@ -54,6 +54,7 @@ namespace SimpleTap.Tests
             var policy = new GarbeDor.GarbeDor(app, true);
             Assert.Equal(true, policy.setUserPreference(setting, "True"));
             Assert.Equal(1, Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\Evritra\" + app + @"\Settings\Tiles", "Flag", null));
+            Assert.Equal(false, policy.setUserPreference(setting, "maybe"));
         }
     }
 }
