@@ -40,10 +40,12 @@ namespace DaltaVex.FileManager.Service
                            : UNKNOWN_SIZE;
 
             // Math.Round rounds halves to even, so usage 1 of limit 8 gives 12.5 and is reported
-            // as 12. No free space reports 100.
-            var percentUsed = (limit - usage) > 0L
-                                  ? Math.Round((double)(usage * 100L) / limit)
-                                  : 100d;
+            // as 12. No free space reports 100, and an unknown limit or usage reports -1.
+            var percentUsed = limit != -1L && usage != -1L
+                                  ? (limit - usage) > 0L
+                                        ? Math.Round((double)(usage * 100L) / limit)
+                                        : 100d
+                                  : -1d;
 
             // Transfer status is not worked out here and is always Unknown.
             return new AccountStatus(TransferStatus.Unknown, used, free, percentUsed);

@@ -122,6 +122,9 @@ namespace SimpleTap.Tests
 
             library.Usage = -1L;
             Assert.Equal("??", Configure(new RecordingProcessProvider(), library).GetAccountStatus().Free);
+            library.Usage = 1L << 30;
+            library.Quota = -1L;
+            Assert.Equal(-1d, Configure(new RecordingProcessProvider(), library).GetAccountStatus().PercentUsed);
 
             SetInstallDir(null);
             AccountStatus unknown = Configure(new RecordingProcessProvider(), library).GetAccountStatus();

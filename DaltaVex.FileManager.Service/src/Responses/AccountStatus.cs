@@ -2,7 +2,7 @@ namespace DaltaVex.FileManager.Service.Responses
 {
     /// <summary>
     /// Display snapshot. Used and Free are formatted text, or "??" when unknown, and PercentUsed is
-    /// already rounded.
+    /// already rounded, or -1 when unknown.
     /// </summary>
     public class AccountStatus
     {
