@@ -599,9 +599,8 @@ namespace Evritra.SimpleTapAddOns.FlickrNS.ViewModel
             try
             {
                 // This collection may be the PhotoViewModel's own list, taken from the
-                // PhotostreamCollection getter. In that case clearing it also empties that view
-                // model's photos.
-                if (photoStreamCollection != null) photoStreamCollection.Clear();
+                // PhotostreamCollection getter, so it is let go rather than cleared.
+                photoStreamCollection = null;
                 m_AggregateTileBaseViewModel = null;
                 if (TimerClock != null)
                 {
