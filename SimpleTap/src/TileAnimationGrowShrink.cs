@@ -270,13 +270,6 @@ namespace Evritra.SimpleTap
                         item.Element.RenderTransform = new ScaleTransform(returnValue, returnValue);
                     }
 
-                    // if the animation completed handle is not null
-                    if (AnimationCompleted != null)
-                    {
-                        // call the user handler
-                        AnimationCompleted(this, e);
-                    }
-
                     // Clearing here means a later Animate with no new AddElement calls starts an
                     // empty storyboard.
                     m_Elements.Clear();
@@ -287,6 +280,13 @@ namespace Evritra.SimpleTap
                 {
                     // empty the children list
                     m_Storyboard.Children.Clear();
+                }
+
+                // Called after both clears, so a handler may queue elements and Animate again.
+                if (AnimationCompleted != null)
+                {
+                    // call the user handler
+                    AnimationCompleted(this, e);
                 }
             }
             catch (Exception ex)
