@@ -30,7 +30,6 @@ namespace ObviTro.SimpleTapAddOns
 		List<object> m_CurrentElements;			// pushed current element onto the stack as he wok through the grammar
 		List<object> m_CurrentDataElements;		// pushed current data element onto the stack as we successfully find
 
-		int m_ElementLevel;			// nesting level of elements
 		string m_UnknownElement;	// unknown element - should be discarded - level: m_UnknownElementLevel
 		int m_UnknownElementLevel;
 
@@ -53,7 +52,6 @@ namespace ObviTro.SimpleTapAddOns
 			m_CurrentElements.Add (m_ParseTemplate);
 			m_CurrentDataElements = new List<object> ();
 			m_CurrentDataElements.Add (m_ParserData); 
-			m_ElementLevel = 0;
 
 			m_UnknownElement = null;
 			m_UnknownElementLevel = -1;
@@ -241,18 +239,16 @@ namespace ObviTro.SimpleTapAddOns
 								m_CurrentDataElements.Add (data);
 							}
 
-							m_ElementLevel++;
-
 							// A self-closing element has no EndElement: leave it straight away.
 							if (reader.IsEmptyElement)
 								goto case XmlNodeType.EndElement;
 						}
 						else if (!reader.IsEmptyElement) // don't recognize this element?!
 						{
-							// Children of an unknown element are skipped without changing the
-							// level. Skipping ends at the end tag with the same name at the
-							// recorded reader depth, so a nested element of the same name does not
-							// end it; a self-closing unknown element has none to skip.
+							// Children of an unknown element are skipped. Skipping ends at the end
+							// tag with the same name at the recorded reader depth, so a nested
+							// element of the same name does not end it; a self-closing unknown
+							// element has none to skip.
 							m_UnknownElement = reader.Name;
 							m_UnknownElementLevel = reader.Depth;
 						}
@@ -316,10 +312,6 @@ namespace ObviTro.SimpleTapAddOns
 							}
 							break;
 						}
-
-						// The level counts recognised elements only, matching the increment after
-						// each pushed element.
-						m_ElementLevel--;
 
 						Dictionary<string, object> currentElement2 = m_CurrentElements.Last () as Dictionary<string, object>;
 
