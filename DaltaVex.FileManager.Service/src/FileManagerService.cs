@@ -30,10 +30,11 @@ namespace DaltaVex.FileManager.Service
             var used = usage != -1L
                            ? sizeFormatter.FormatSize(usage)
                            : UNKNOWN_SIZE;
+            bool sizesKnown = limit != -1L && usage != -1L;
 
             // When usage is at or above the limit, free space shows as EMPTY_SIZE rather than a
             // negative size.
-            var free = limit != -1L && usage != -1L
+            var free = sizesKnown
                            ? (limit - usage) > 0L
                                  ? sizeFormatter.FormatSize(limit - usage)
                                  : EMPTY_SIZE
@@ -41,7 +42,7 @@ namespace DaltaVex.FileManager.Service
 
             // Math.Round rounds halves to even, so usage 1 of limit 8 gives 12.5 and is reported
             // as 12. No free space reports 100, and an unknown limit or usage reports -1.
-            var percentUsed = limit != -1L && usage != -1L
+            var percentUsed = sizesKnown
                                   ? (limit - usage) > 0L
                                         ? Math.Round((double)(usage * 100L) / limit)
                                         : 100d
